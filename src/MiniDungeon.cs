@@ -1400,7 +1400,7 @@ public class MiniDungeon : MonoBehaviour
 	{
 		while(true){
 			int rnd2 = w.random (5);	//通常5種類
-			int enemyid = lib_d.get(data.floorID,MiniDungeonDungeonDataLib.Para.ENEMYID1+rnd2);
+			int enemyid = lib_d.get(data.floorID,MiniDungeonDungeonDataLib.Para.MONSTER1+rnd2);
 			if (enemyid == 0) {	//ボスは敵のIDがセットされてない
 				continue;
 			}
@@ -1805,7 +1805,7 @@ public class MiniDungeon : MonoBehaviour
 		// floorID must be non-zero.
 		while(true){
 			int rnd2 = w.random (5);	//通常5種類
-			int enemyid = lib_d.get(floorID,MiniDungeonDungeonDataLib.Para.ENEMYID1+rnd2);
+			int enemyid = lib_d.get(floorID,MiniDungeonDungeonDataLib.Para.MONSTER1+rnd2);
 			if (enemyid == 0) {	//ボスは敵のIDがセットされてない
 				continue;
 			}
@@ -2121,7 +2121,7 @@ public class MiniDungeon : MonoBehaviour
 		int[] enemyIDs = new int[5];
 		int count = 0;
 		while (count < 5) {	//最大5体分回す
-			int enemyid = ((MyDataLib)lib_d).get (fIndex, (int)MiniDungeonDungeonDataLib.Para.ENEMYID1 + w.random (5));
+			int enemyid = ((MyDataLib)lib_d).get (fIndex, (int)MiniDungeonDungeonDataLib.Para.MONSTER1 + w.random (5));
 			if (enemyid == 0) {	//ボス対策
 				continue;
 			}

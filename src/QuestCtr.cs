@@ -65,6 +65,8 @@ public partial class QuestCtr : MonoBehaviour {
     public static void addDebugFailur() {
         debug_test_failur++;
     }
+    private void debug_battle() {
+    }
     private int debug_test_s = 0;
     private int debug_test_questnum = 0;
     private void debug_test() {

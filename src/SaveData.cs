@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System;
 using Home;
-using SpecialTime.Ctr;
+using SpecialTime;
 
 public class SaveData
 {

@@ -459,7 +459,7 @@ namespace Battle
 						for(int i=0;i<3;i++) {
 							// Each equipment item has three ability slots with a field stride of
 							// 3.
-							if ((int)ability == lib_i.get(bd.ID, ItemDataLib.ParaItemEq.ABILITY1+3*i)) {
+							if ((int)ability == lib_i.get(bd.ID, ItemDataLib.ParaItemEq.ABILITY1_ID+3*i)) {
 								list.Add(bd.ID);
 								break;
 							}
@@ -2128,7 +2128,7 @@ namespace Battle
 
 					//スキルの効果
 					ItemDataLib.SkillType st = (ItemDataLib.SkillType)lib_i.get(skill, ItemDataLib.ParaSkill.SKILL_TYPE);
-					if (st == ItemDataLib.SkillType.NORMAL) {	
+					if (st == ItemDataLib.SkillType.ATTACK) {	
 						bool attackAll_done = false;
 						//味方の攻撃なら、全体化してるかもしれない
 						if (thisC.type == CharaD.Type.PARTY) {

@@ -12,7 +12,7 @@ namespace Battle
 
 		int per = 10;
 
-		Mode mode =Mode.DAIMAO;
+		Battle.Mode mode =Battle.Mode.DAIMAO;
 
 		public enum Volume
 		{
@@ -39,7 +39,7 @@ namespace Battle
 			}
 		}
 
-		public void setMode(Mode mode)
+		public void setMode(Battle.Mode mode)
 		{
 			this.mode = mode;
 		}
@@ -65,11 +65,11 @@ namespace Battle
 
 			GameObject ob_obj = null;
 
-			if(this.mode ==Mode.DAIMAO )
+			if(this.mode ==Battle.Mode.DAIMAO )
 			{
 				ob_obj= GameObject.Instantiate(bom_base);
 			}
-			else if(this.mode == Mode.AORYU )
+			else if(this.mode == Battle.Mode.AORYU )
 			{
 				ob_obj= GameObject.Instantiate(bom_base_aoryu);
 			}

@@ -74,7 +74,7 @@ namespace Battle
 			animator.SetTrigger(name);
 		}
 
-		public void setAbnormal(CharaD.Abnormal ab)
+		public void setAbnormal(Battle.CharaD.Abnormal ab)
 		{
 			abnormalIcon.setIcon(ab);
 		}
@@ -82,7 +82,7 @@ namespace Battle
 		{
 			abnormalIcon.offIcon();
 		}
-		public void setAbnormal2(CharaD.Abnormal2 ab)
+		public void setAbnormal2(Battle.CharaD.Abnormal2 ab)
 		{
 			abnormalIcon2.setIcon(ab);
 		}

@@ -234,7 +234,7 @@ namespace Battle
 			num_order.gameObject.SetActive(false);
 		}
 
-		public void setAbnormal(CharaD.Abnormal ab)
+		public void setAbnormal(Battle.CharaD.Abnormal ab)
 		{
 			abnormalIcon.setIcon(ab);
 		}
@@ -242,7 +242,7 @@ namespace Battle
 		{
 			abnormalIcon.offIcon();
 		}
-		public void setAbnormal2(CharaD.Abnormal2 ab)
+		public void setAbnormal2(Battle.CharaD.Abnormal2 ab)
 		{
 			abnormalIcon2.setIcon(ab);
 		}

@@ -536,7 +536,7 @@ namespace Home
             // passed, the flow stops with no reward; the day is saved either way. DEBUG skips this
             // check.
             if (!GameData.DEBUG && gd.sd.rankData.rankData[rankingIndex].limit_lastday.Length > 0
-                && !w.isOverTimeDay(ref gd.sd.rankData.limit_lastday))
+                && !w.isOverTimeDay(ref gd.sd.rankData.rankData[rankingIndex].limit_lastday))
             {
                 gd.save();
                 changeScene(Scene.WAIT);

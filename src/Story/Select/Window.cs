@@ -65,7 +65,7 @@ namespace Story.Select
 			gd.seOK();
 			// story生成 //
 			ob_story=Instantiate(w.loadR("Prefabs/Story")) as GameObject;
-			Story.Story story=ob_story.GetComponent<Story.Story>();
+			global::Story.Story story=ob_story.GetComponent<global::Story.Story>();
 			// init must come before the object's first Start, or Start falls back to story 2.
 			story.init(storyID);
 			ob_story.transform.SetParent(transform.parent);

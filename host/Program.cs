@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Does the engine's part: loads the Main layout, runs the frame loop and reads typed commands:
+/// frames N, click PATH, tap X Y, type PATH TEXT, screen, quit.
+/// </summary>
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        Driver.start(Environment.GetEnvironmentVariable("GAME_DATA_PATH"));
+        Driver.frames(1);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string[] p = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (p.Length == 0) { continue; }
+            switch (p[0])
+            {
+                case "frames": Driver.frames(int.Parse(p[1])); break;
+                case "click":
+                    if (!Driver.click(line.Trim().Substring(6).Trim())) { Console.WriteLine("no button there"); }
+                    break;
+                case "tap": Driver.tap(float.Parse(p[1]), float.Parse(p[2])); break;
+                case "type": Driver.type(p[1], p.Length > 2 ? p[2] : string.Empty); break;
+                case "screen": Console.Write(Driver.screen()); break;
+                case "quit": Driver.quit(); return 0;
+                default: Console.WriteLine("commands: frames N, click PATH, tap X Y, type PATH TEXT, screen, quit"); break;
+            }
+        }
+        Driver.quit();
+        return 0;
+    }
+}

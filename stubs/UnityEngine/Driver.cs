@@ -1,0 +1,131 @@
+// Stand-in for the Unity engine: the driver that plays the engine's part for the host and the tests
+// (load Main, run frames, click, tap, type, print the screen, quit). Paths are object names from a scene root joined by '/'.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+	public static class Driver
+	{
+		// what the game did that a player would notice (cleared by start)
+		public static readonly List<string> played = new List<string>();
+		public static string openedUrl;
+		public static bool quitRequested;
+		// exceptions and errors logged while the game ran
+		public static readonly List<string> errors = new List<string>();
+
+		// clears the world, sets the save folder (when given) and puts Main in the scene (Awake and OnEnable run); runs no frame yet
+		public static void start(string dataPath = null)
+		{
+			World.clear();
+			Input.endFrame();
+			Input.mousePosition = Vector3.zero;
+			played.Clear(); errors.Clear();
+			openedUrl = null; quitRequested = false;
+			Random.reset();
+			if (dataPath != null) Application.dataDir = Path.GetFullPath(dataPath);
+			GameObject main = Resources.Load<GameObject>("Main");
+			if (main == null) throw new FileNotFoundException("no layout Resources/Main.json", Path.Combine(Resources.dir, "Main.json"));
+			var scene = (GameObject)Object.Instantiate(main);
+			scene.name = main.name;
+			// a root with no components of its own stands for the scene: its children are the scene's root objects
+			if (scene.comps.Count > 1) return;
+			foreach (Transform k in scene.tr.kids.ToArray()) k.SetParent(null, false);
+			World.destroyNow(scene);
+		}
+
+		public static void frames(int n)
+		{
+			for (int i = 0; i < n; i++) World.frame();
+		}
+
+		// invokes the Button.onClick of the active object at path, then runs one frame
+		public static bool click(string path)
+		{
+			GameObject g = find(path);
+			Button b = g != null && g.activeInHierarchy ? g.GetComponent<Button>() : null;
+			if (b == null || !clickable(b)) return false;
+			try { b.onClick.Invoke(); } catch (Exception e) { Debug.LogException(e); }
+			World.frame();
+			return true;
+		}
+		static bool clickable(Button b)
+		{
+			if (!b.enabled || !b.interactable) return false;
+			for (Transform t = b.transform; t != null; t = t.parentT)
+				foreach (CanvasGroup cg in t.go.GetComponents<CanvasGroup>())
+					if (cg.enabled && (!cg.interactable || !cg.blocksRaycasts)) return false;
+			return true;
+		}
+
+		// a tap at screen pixel (x, y) (origin bottom left): mouse button 0 down and held for the next frame, which runs
+		public static void tap(float x, float y)
+		{
+			Input.mousePosition = new Vector3(x, y, 0);
+			Input.down = Input.held = true;
+			World.frame();
+		}
+
+		// a key held and pressed for the next frame, which runs
+		public static void key(KeyCode k)
+		{
+			Input.keys.Add(k); Input.keysDown.Add(k);
+			World.frame();
+		}
+
+		// sets the InputField text at path and ends the edit (its onValueChanged and onEndEdit listeners run)
+		public static bool type(string path, string text)
+		{
+			InputField f = find(path)?.GetComponent<InputField>();
+			if (f == null) return false;
+			try { f.text = text; f.onEndEdit.Invoke(f.text); } catch (Exception e) { Debug.LogException(e); }
+			return true;
+		}
+
+		public static void pause(bool paused) => World.sendAll("OnApplicationPause", new[] { typeof(bool) }, new object[] { paused });
+
+		// OnApplicationQuit to all, then the world is cleared
+		public static void quit()
+		{
+			World.sendAll("OnApplicationQuit", Type.EmptyTypes, null);
+			World.clear();
+		}
+
+		// the object at path from a scene root (active or not), or null
+		public static GameObject find(string path)
+		{
+			string[] p = path.Split('/', 2);
+			foreach (GameObject r in World.roots.ToArray())
+			{
+				if (r.name != p[0] || r.destroyed) continue;
+				Transform t = p.Length == 1 ? r.tr : r.tr.Find(p[1]);
+				if (t != null) return t.go;
+			}
+			return null;
+		}
+
+		// the active objects as a tree: name, a Text's contents, an InputField's text, a button's click path
+		public static string screen()
+		{
+			var sb = new StringBuilder();
+			foreach (GameObject r in World.roots.ToArray()) dump(r, "", r.name, sb);
+			return sb.ToString();
+		}
+		static void dump(GameObject g, string indent, string path, StringBuilder sb)
+		{
+			if (!g.activeInHierarchy) return;
+			sb.Append(indent).Append(g.name);
+			Text t = g.GetComponent<Text>();
+			if (t != null && t.enabled) sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');
+			InputField f = g.GetComponent<InputField>();
+			if (f != null) sb.Append(" [input: ").Append(f.text).Append(']');
+			Button b = g.GetComponent<Button>();
+			if (b != null) sb.Append(clickable(b) ? " [button: " : " [button off: ").Append(path).Append(']');
+			sb.Append('\n');
+			foreach (Transform k in g.tr.kids.ToArray()) dump(k.go, indent + "  ", path + "/" + k.go.name, sb);
+		}
+	}
+}

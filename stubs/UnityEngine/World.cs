@@ -1,0 +1,245 @@
+// Stand-in for the Unity engine: the scene (a static world), the frame loop, component lifetimes, Instantiate and Destroy.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+	internal static class World
+	{
+		internal static readonly List<GameObject> roots = new List<GameObject>();
+		// behaviours in the scene, in creation order
+		internal static readonly List<Component> comps = new List<Component>();
+		static readonly List<(Object o, float t)> doomed = new List<(Object, float)>();
+		static readonly Dictionary<(Type, string), MethodInfo> msgs = new Dictionary<(Type, string), MethodInfo>();
+		static readonly Dictionary<Type, FieldInfo[]> serial = new Dictionary<Type, FieldInfo[]>();
+
+		internal static IEnumerable<GameObject> all()
+		{
+			foreach (GameObject r in roots.ToArray()) foreach (GameObject g in tree(r)) yield return g;
+		}
+		internal static IEnumerable<GameObject> tree(GameObject g)
+		{
+			yield return g;
+			foreach (Transform k in g.tr.kids.ToArray()) foreach (GameObject x in tree(k.go)) yield return x;
+		}
+
+		// the old scene's objects become null, as when the engine unloads a scene
+		internal static void clear()
+		{
+			foreach (GameObject g in all()) { g.destroyed = true; foreach (Component c in g.comps) c.destroyed = true; }
+			roots.Clear(); comps.Clear(); doomed.Clear();
+			Time.time = 0; Time.frameCount = 0;
+		}
+
+		// ---- messages (the game's Start/Update/... are private, found by reflection)
+		static MethodInfo msg(Type t, string n, Type[] args)
+		{
+			if (msgs.TryGetValue((t, n), out MethodInfo m)) return m;
+			for (Type x = t; m == null && x != null && x != typeof(Object); x = x.BaseType)
+				m = x.GetMethod(n, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, args, null);
+			return msgs[(t, n)] = m;
+		}
+		internal static void send(Component c, string n) => send(c, n, Type.EmptyTypes, null);
+		internal static void send(Component c, string n, Type[] types, object[] args)
+		{
+			MethodInfo m = msg(c.GetType(), n, types);
+			if (m == null) return;
+			try { m.Invoke(c, args); }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+		}
+		internal static void sendAll(string n, Type[] types, object[] args)
+		{
+			foreach (Component c in comps.ToArray()) if (!c.destroyed) send(c, n, types, args);
+		}
+
+		// ---- lifetimes: Awake on first being active, OnEnable/OnDisable as active+enabled changes
+		internal static void syncTree(GameObject g)
+		{
+			foreach (GameObject x in tree(g)) foreach (Component c in x.comps.ToArray()) sync(c);
+		}
+		internal static void sync(Component c)
+		{
+			if (!(c is Behaviour b) || c.destroyed) return;
+			if (!c.go.activeInHierarchy)
+			{
+				if (c.onEnabled) { c.onEnabled = false; send(c, "OnDisable"); }
+				return;
+			}
+			if (!c.awoken) { c.awoken = true; send(c, "Awake"); }
+			if (b.enabled && !c.onEnabled && c.go.activeInHierarchy) { c.onEnabled = true; send(c, "OnEnable"); }
+			else if (!b.enabled && c.onEnabled) { c.onEnabled = false; send(c, "OnDisable"); }
+		}
+
+		internal static Component addComponent(GameObject g, Type t)
+		{
+			if (typeof(Transform).IsAssignableFrom(t)) return g.tr;
+			foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (Type rt in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+					if (rt != null && g.GetComponent(rt) == null) addComponent(g, rt);
+			Component c = (Component)Activator.CreateInstance(t, true);
+			c.go = g;
+			g.comps.Add(c);
+			if (g.scene && c is Behaviour) comps.Add(c);
+			sync(c);
+			return c;
+		}
+
+		internal static void reparent(Transform t, Transform p)
+		{
+			if (t.parentT != null) t.parentT.kids.Remove(t); else roots.Remove(t.go);
+			t.parentT = p;
+			if (p != null) p.kids.Add(t); else if (t.go.scene) roots.Add(t.go);
+			if (p != null && p.go.scene && !t.go.scene) enter(t.go);
+			syncTree(t.go);
+		}
+
+		static void enter(GameObject g)
+		{
+			foreach (GameObject x in tree(g))
+			{
+				x.scene = true;
+				foreach (Component c in x.comps) if (c is Behaviour) comps.Add(c);
+			}
+		}
+
+		// ---- the frame loop
+		internal static void frame()
+		{
+			Time.frameCount++;
+			Time.time += Time.deltaTime;
+			Component[] list = comps.ToArray();
+			foreach (Component c in list) if (c.onEnabled && !c.destroyed && !c.started) { c.started = true; send(c, "Start"); }
+			foreach (Component c in list) if (c.onEnabled && !c.destroyed && c.started) send(c, "Update");
+			foreach (Component c in list) if (c.onEnabled && !c.destroyed && c.started) send(c, "LateUpdate");
+			foreach (Component c in list) if (c is Animator a && a.onEnabled && !a.destroyed) a.step();
+			var due = doomed.FindAll(d => d.t <= Time.time + 1e-4f);
+			doomed.RemoveAll(d => d.t <= Time.time + 1e-4f);
+			foreach (var d in due) destroyNow(d.o);
+			comps.RemoveAll(c => c.destroyed);
+			Input.endFrame();
+		}
+
+		// ---- Destroy: at the end of the frame (or after t seconds)
+		internal static void destroy(Object o, float t)
+		{
+			if (o != null) doomed.Add((o, Time.time + t));
+		}
+		internal static void destroyNow(Object o)
+		{
+			if (o == null) return;
+			if (o is GameObject g)
+			{
+				foreach (GameObject x in tree(g))
+				{
+					foreach (Component c in x.comps.ToArray()) kill(c);
+					x.destroyed = true;
+				}
+				if (g.tr.parentT != null) g.tr.parentT.kids.Remove(g.tr); else roots.Remove(g);
+			}
+			else if (o is Component c)
+			{
+				if (c is Transform) return;
+				kill(c);
+				c.go?.comps.Remove(c);
+			}
+			else o.destroyed = true;
+		}
+		static void kill(Component c)
+		{
+			if (c.onEnabled) { c.onEnabled = false; send(c, "OnDisable"); }
+			if (c.awoken) send(c, "OnDestroy");
+			c.destroyed = true;
+		}
+
+		// ---- Instantiate: a deep copy of the hierarchy; references inside the copy are remapped to the copy
+		internal static Object instantiate(Object orig, Transform parent, bool worldStays)
+		{
+			if (orig == null) throw new ArgumentException("The Object you want to instantiate is null.");
+			GameObject src = orig as GameObject ?? (orig as Component)?.go;
+			if (src == null) { Object o = orig.shallowCopy(); o.destroyed = false; o.name = orig.name + "(Clone)"; return o; }
+			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+			GameObject copy = cloneTree(src, map);
+			foreach (KeyValuePair<object, object> kv in map)
+				if (kv.Key is Component oc) copyFields(oc, kv.Value, map, 0);
+			copy.name = src.name + "(Clone)";
+			copy.tr.parentT = null;
+			roots.Add(copy);
+			enter(copy);
+			if (parent != null) copy.tr.SetParent(parent, worldStays);
+			syncTree(copy);
+			return orig is GameObject ? copy : (Object)map[orig];
+		}
+		static GameObject cloneTree(GameObject src, Dictionary<object, object> map)
+		{
+			var g = new GameObject(src.name, false) { tag = src.tag, layer = src.layer, self = src.self };
+			map[src] = g;
+			map[src.tr] = g.tr;
+			foreach (Component c in src.comps)
+			{
+				if (c == src.tr || c.destroyed) continue;
+				Component n = (Component)Activator.CreateInstance(c.GetType(), true);
+				n.go = g;
+				g.comps.Add(n);
+				map[c] = n;
+			}
+			foreach (Transform k in src.tr.kids)
+			{
+				if (k.go.destroyed) continue;
+				GameObject kc = cloneTree(k.go, map);
+				kc.tr.parentT = g.tr;
+				g.tr.kids.Add(kc.tr);
+			}
+			return g;
+		}
+		static void copyFields(object from, object to, Dictionary<object, object> map, int depth)
+		{
+			foreach (FieldInfo f in fields(from.GetType())) f.SetValue(to, cloneValue(f.GetValue(from), map, depth));
+		}
+		static object cloneValue(object v, Dictionary<object, object> map, int depth)
+		{
+			if (v == null) return null;
+			if (v is Object uo) return map.TryGetValue(uo, out object m) ? m : v;
+			Type t = v.GetType();
+			if (t.IsValueType || v is string) return v;
+			if (v is Array a)
+			{
+				Array r = Array.CreateInstance(t.GetElementType(), a.Length);
+				for (int i = 0; i < a.Length; i++) r.SetValue(cloneValue(a.GetValue(i), map, depth), i);
+				return r;
+			}
+			if (v is IList l)
+			{
+				IList r = (IList)Activator.CreateInstance(t);
+				foreach (object x in l) r.Add(cloneValue(x, map, depth));
+				return r;
+			}
+			if (depth > 10) return null;
+			object n = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+			copyFields(v, n, map, depth + 1);
+			return n;
+		}
+		// the fields the engine serializes: public or [SerializeField], of a serializable type
+		internal static FieldInfo[] fields(Type t)
+		{
+			if (serial.TryGetValue(t, out FieldInfo[] r)) return r;
+			var l = new List<FieldInfo>();
+			for (Type x = t; x != null && x != typeof(object); x = x.BaseType)
+				foreach (FieldInfo f in x.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && serializable(f.FieldType))
+						l.Add(f);
+			return serial[t] = l.ToArray();
+		}
+		static bool serializable(Type t)
+		{
+			if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && serializable(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return serializable(t.GetGenericArguments()[0]);
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsValueType) return t.IsDefined(typeof(SerializableAttribute), false);
+			return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.IsGenericType && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t);
+		}
+	}
+}
