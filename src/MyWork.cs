@@ -177,7 +177,6 @@ public class MyWork : MonoBehaviour {
 
     public void saveD(string path, string text)
     {
-        Directory.CreateDirectory(Path.GetDirectoryName(path));
         File.WriteAllText(path, text);
     }
 

@@ -1,3 +1,4 @@
+// Stand-in for the game's web server: the program that runs it.
 using System;
 using System.Threading;
 

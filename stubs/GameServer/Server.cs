@@ -1,3 +1,4 @@
+// Stand-in for the game's web server (login.php, name.php, ranking.php): answers from the users and scores it keeps.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

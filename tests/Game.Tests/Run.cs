@@ -26,5 +26,25 @@ namespace Game.Tests
             Driver.start(dataPath);
             return dataPath;
         }
+
+        /// <summary>
+        /// A new player's start: the name entry (with no server the game goes on), the first help
+        /// closed, then the home screen. Returns the game's data.
+        /// </summary>
+        public static GameData toHome(string dataPath = null)
+        {
+            start(dataPath);
+            Driver.frames(3);
+            if (Driver.find("CanvasHome/NameEntry(Clone)") != null)
+            {
+                Driver.type("CanvasHome/NameEntry(Clone)/InputField", "Tester");
+                Driver.click("CanvasHome/NameEntry(Clone)/OK");
+            }
+            Driver.frames(5);
+            Driver.click("CanvasHome/Help1(Clone)/button_end");
+            Driver.frames(5);
+            Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
+            return GameObject.Find("GameData").GetComponent<GameData>();
+        }
     }
 }
