@@ -94,24 +94,30 @@ namespace UnityEngine
 			World.clear();
 		}
 
-		// the object at path from a scene root (active or not), or null
+		// the object at path from a scene root (active or not), or null; "Name#2" is the second sibling of that name
 		public static GameObject find(string path)
 		{
-			string[] p = path.Split('/', 2);
-			foreach (GameObject r in World.roots.ToArray())
+			List<GameObject> level = World.roots;
+			GameObject g = null;
+			foreach (string seg in path.Split('/'))
 			{
-				if (r.name != p[0] || r.destroyed) continue;
-				Transform t = p.Length == 1 ? r.tr : r.tr.Find(p[1]);
-				if (t != null) return t.go;
+				int hash = seg.LastIndexOf('#');
+				string name = hash > 0 ? seg.Substring(0, hash) : seg;
+				int n = hash > 0 ? int.Parse(seg.Substring(hash + 1)) : 1;
+				g = null;
+				foreach (GameObject k in level.ToArray())
+					if (!k.destroyed && k.name == name && --n == 0) { g = k; break; }
+				if (g == null) return null;
+				level = g.tr.kids.ConvertAll(k => k.go);
 			}
-			return null;
+			return g;
 		}
 
 		// the active objects as a tree: name, a Text's contents, an InputField's text, a button's click path
 		public static string screen()
 		{
 			var sb = new StringBuilder();
-			foreach (GameObject r in World.roots.ToArray()) dump(r, "", r.name, sb);
+			dumpAll(World.roots, "", "", sb);
 			return sb.ToString();
 		}
 		static void dump(GameObject g, string indent, string path, StringBuilder sb)
@@ -125,7 +131,17 @@ namespace UnityEngine
 			Button b = g.GetComponent<Button>();
 			if (b != null) sb.Append(clickable(b) ? " [button: " : " [button off: ").Append(path).Append(']');
 			sb.Append('\n');
-			foreach (Transform k in g.tr.kids.ToArray()) dump(k.go, indent + "  ", path + "/" + k.go.name, sb);
+			dumpAll(g.tr.kids.ConvertAll(k => k.go), indent + "  ", path + "/", sb);
+		}
+		static void dumpAll(List<GameObject> level, string indent, string path, StringBuilder sb)
+		{
+			var seen = new Dictionary<string, int>();
+			foreach (GameObject k in level.ToArray())
+			{
+				if (k.destroyed) continue;
+				seen[k.name] = seen.TryGetValue(k.name, out int n) ? n + 1 : 1;
+				dump(k, indent, path + k.name + (seen[k.name] > 1 ? "#" + seen[k.name] : ""), sb);
+			}
 		}
 	}
 }

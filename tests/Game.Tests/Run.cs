@@ -23,6 +23,9 @@ namespace Game.Tests
         public static string start(string dataPath = null)
         {
             dataPath = dataPath ?? newDataPath();
+            // a new process would start with these statics fresh
+            GameMain.scene = GameMain.Scene.NONE;
+            GameMain.nextScene = GameMain.Scene.NONE;
             Driver.start(dataPath);
             return dataPath;
         }

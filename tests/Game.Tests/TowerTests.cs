@@ -43,14 +43,15 @@ namespace Game.Tests
             Assert.True(Driver.click("CanvasHome/MenuBar/Menu/buttonTower"));
             Driver.frames(60);
             Assert.True(Driver.click("CanvasHome/Help4(Clone)/button_end"));
-            tapUntil(MB + "Command/buttonCommand0");
+            tapUntil("");
         }
 
-        // taps through the text window until the object at path shows (or the tower is gone); returns the lines seen
+        // taps through the text window until the object at path shows, or the next command prompt when path is
+        // "", or until the tower is gone when path is null; returns the lines seen
         static string tapUntil(string path)
         {
             var seen = new StringBuilder();
-            for (int i = 0; i < 40 && shown("CanvasHome/MiniBattle(Clone)") && (path == null || !shown(path)); i++)
+            for (int i = 0; i < 40 && shown("CanvasHome/MiniBattle(Clone)") && !(path == "" ? text("TextWindow/Text") == "コマンドを選択！\n" : path != null && shown(path)); i++)
             {
                 Driver.frames(40);
                 if (shown(MB + "TextWindow/Text")) seen.Append(text("TextWindow/Text"));
@@ -80,14 +81,20 @@ namespace Game.Tests
             Assert.Contains("fire", Driver.played);
 
             Assert.True(Driver.click(MB + "NextButtons/button_next_up"));
-            tapUntil(MB + "Command/buttonCommand0");
+            tapUntil("");
             Assert.Equal("2F", text("TopBar/Floor"));
+
+            Assert.True(Driver.click(MB + "Command/buttonCommand4"));
+            tapUntil(null);
             Assert.Empty(Driver.errors);
 
-            // the floor and the gold were saved on the win
-            Run.start(Application.persistentDataPath);
+            // the floor and the gold were saved on the win; the menu icon shows the floor
+            Run.toHome(Application.persistentDataPath);
             Assert.Equal(2, gd.sd.minib_f);
             Assert.Equal(gold + 100, gd.sd.gold);
+            Assert.True(Driver.click("CanvasHome/buttonMenu"));
+            Driver.frames(30);
+            Assert.Equal("2", Driver.find("CanvasHome/MenuBar/Menu/buttonTower/F").GetComponent<Text>().text);
         }
 
         [Theory]
@@ -121,12 +128,12 @@ namespace Game.Tests
             Assert.False(Driver.click(special));
 
             Driver.click(MB + "Command/buttonCommand0");
-            tapUntil(MB + "Command/buttonCommand0");
+            tapUntil("");
             Assert.Equal("力x1.5", text("HpBar/Power"));
             for (int i = 0; i < 3; i++)
             {
                 Driver.click(MB + "Command/buttonCommand2");
-                tapUntil(MB + "Command/buttonCommand0");
+                tapUntil("");
             }
             Assert.Equal("力x1", text("HpBar/Power"));
 
@@ -153,6 +160,7 @@ namespace Game.Tests
             tapUntil(MB + "NextButtons/button_next_up");
             Assert.Equal(gold + gain, gd.sd.gold);
             Assert.Equal(2, gd.sd.minib_f);
+            Assert.Empty(Driver.errors);
         }
 
         [Fact]
@@ -165,14 +173,16 @@ namespace Game.Tests
             Driver.click(MB + "Command/buttonCommand2");
             tapUntil(MB + "BoxButtons/button_box_open");
             Driver.click(MB + "BoxButtons/button_box_open");
-            tapUntil(MB + "Command/buttonCommand0");
+            tapUntil("");
             Assert.Equal("ミミック", text("HpBar/Name"));
 
             Driver.click(MB + "Command/buttonCommand2");
             tapUntil(MB + "NextButtons/button_next_up");
-            Assert.Equal(gold + 100 + 150, gd.sd.gold);
+            // the floor had gone up on the first win, so the mimic pays 1.5 times the gold of floor 2
+            Assert.Equal(gold + 100 + 300, gd.sd.gold);
             Assert.Equal(2, gd.sd.minib_f);
             Assert.False(shown(MB + "BoxButtons"));
+            Assert.Empty(Driver.errors);
         }
 
         [Fact]
@@ -197,6 +207,7 @@ namespace Game.Tests
                 Assert.NotNull(gd.sd.minib_data.monsterD[id]);
             }
             Assert.NotNull(gd.sd.minib_data.monsterD[53]);
+            Assert.Empty(Driver.errors);
         }
 
         [Fact]
@@ -214,6 +225,7 @@ namespace Game.Tests
             Assert.True(gd.sd.ango[4]);
             Assert.Equal(100, gd.sd.minib_f);
             Assert.Null(Driver.find("CanvasHome/MiniBattle(Clone)"));
+            Assert.Empty(Driver.errors);
         }
     }
 }

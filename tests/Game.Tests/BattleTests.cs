@@ -1,0 +1,212 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Mode = Battle.Battle.Mode;
+using Win = Battle.Battle.Win;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The boss battles (job 7), started as a boss quest card starts them and fought through the driver.
+    /// </summary>
+    public class BattleTests
+    {
+        const string B2 = "Battle(Clone)/Canvas_battle1/Battle2/";
+        const int MAO_QUEST = 89, DAIMAO_QUEST = 429, AORYU_QUEST = 430;
+
+        // the skill bar: 10000 escape, 10001 attack, 10002 guard, then the brave's items
+        const int ESCAPE = 0, ATTACK = 1, GUARD = 2;
+
+        // what the text window showed while fighting
+        string seen = "";
+
+        // the boss card's tap (QuestWindow): the quest is used up and counted, then the battle scene
+        static GameData toBattle(Mode mode, int questID, int lv, int helpers = 0, string dataPath = null)
+        {
+            GameData gd = Run.toHome(dataPath);
+            setLv(gd.getBraveData(), lv);
+            for (int i = 0; i < helpers; i++)
+            {
+                BraveData bd = gd.makeNewBraveData(CharacterData.BraveID.BRAVE2);
+                setLv(bd, lv);
+                gd.addBrave(bd);
+            }
+            GameMain.setBattleMode(mode, questID);
+            gd.removeQuest(questID);
+            gd.addQuestChallengeNum(questID);
+            GameMain.changeScene(GameMain.Scene.BATTLE);
+            Driver.frames(2);
+            return gd;
+        }
+
+        static void setLv(BraveData bd, int lv)
+        {
+            bd.lv = lv;
+            bd.cData.setPara(CharacterData.Para.LV, lv);
+            bd.cData.enableLvToPara();
+            bd.cData.recoverHpPer(100);
+        }
+
+        // the driver's paths reach only the first of several clones of one name, so these are
+        // pressed the way a click does
+        static List<GameObject> clones(string parent, string name)
+        {
+            var list = new List<GameObject>();
+            foreach (Transform t in Driver.find(parent).transform)
+            {
+                if (t.gameObject.name == name && t.gameObject.activeSelf) { list.Add(t.gameObject); }
+            }
+            return list;
+        }
+        static void press(GameObject g)
+        {
+            g.GetComponent<Button>().onClick.Invoke();
+            Driver.frames(1);
+        }
+
+        /// <summary>
+        /// Taps through the battle; when the braves wait for commands, each picks the skill and the
+        /// first target offered. Ends when the battle is gone.
+        /// </summary>
+        void fight(int skill)
+        {
+            for (int i = 0; i < 400 && Driver.find("Battle(Clone)") != null; i++)
+            {
+                Driver.click("CanvasHome/Help7(Clone)/button_end");
+                foreach (GameObject face in clones(B2 + "Faces", "FaceIcon(Clone)"))
+                {
+                    if (face == null) { break; } // the battle ended
+                    press(face);
+                    if (Driver.find(B2 + "SkillBar")?.activeSelf != true) { continue; }
+                    GameObject icon = clones(B2 + "SkillBar/Scroll", "SkillIcon(Clone)")[skill];
+                    press(icon); // shows what it does
+                    press(icon); // picks it
+                    GameObject target = clones(B2 + "Targets", "TargetIcon(Clone)").Find(g => g.GetComponent<Button>().interactable);
+                    if (target != null) { press(target); }
+                }
+                Text t = Driver.find(B2 + "TextWindow/Text")?.GetComponent<Text>();
+                if (t != null && !seen.EndsWith(t.text)) { seen += t.text; }
+                Driver.tap(10, 10);
+                Driver.frames(12);
+            }
+            Assert.Null(Driver.find("Battle(Clone)"));
+            Driver.frames(3);
+            Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
+            Assert.Empty(Driver.errors);
+        }
+
+        [Fact]
+        public void demonLordWon()
+        {
+            string path = Run.newDataPath();
+            GameData gd = toBattle(Mode.MAO, MAO_QUEST, 3000000, 0, path);
+            Driver.frames(40);
+            Assert.NotNull(Driver.find("CanvasHome/Help7(Clone)"));
+            fight(ATTACK);
+
+            Assert.Contains("魔王があらわれた！！", seen);
+            Assert.Contains("勇者は勝利した！", seen);
+            Assert.Contains("「レベマオオ」", seen);
+            Assert.Contains("battle_mao", Driver.played);
+            Assert.Equal(Win.WIN, gd.battleWin);
+            Assert.True(gd.sd.kill_mao);
+            Assert.Equal(1, gd.sd.questData[MAO_QUEST].successNum);
+            Assert.Contains("新しい勇者「女勇者」を選べるようになった！", Driver.screen());
+
+            // saved at the win: the next start has it
+            Run.start(path);
+            Driver.frames(10);
+            SaveData sd = GameObject.Find("GameData").GetComponent<GameData>().sd;
+            Assert.True(sd.kill_mao && sd.ango[0] && sd.lastBattle_firstHelp);
+        }
+
+        [Fact]
+        public void demonLordLost()
+        {
+            GameData gd = toBattle(Mode.MAO, MAO_QUEST, 1);
+            fight(ATTACK);
+
+            Assert.Contains("勇者は敗北した！", seen);
+            Assert.Equal(Win.LOSE, gd.battleWin);
+            Assert.False(gd.sd.kill_mao);
+            Assert.Equal(1, gd.sd.questData[MAO_QUEST].failureNum);
+            Assert.True(gd.getBraveData().cData.isDead());
+        }
+
+        [Fact]
+        public void braveEscapes()
+        {
+            GameData gd = toBattle(Mode.MAO, MAO_QUEST, 3000000);
+            fight(ESCAPE);
+
+            Assert.Contains("勇者は逃げ出した！", seen);
+            Assert.Contains("escape", Driver.played);
+            Assert.Equal(Win.ESCAPE, gd.battleWin);
+            Assert.False(gd.sd.kill_mao);
+            Assert.Equal(0, gd.sd.questData[MAO_QUEST].successNum + gd.sd.questData[MAO_QUEST].failureNum);
+        }
+
+        // the help and the password come with the first battle and the first win only
+        [Fact]
+        public void demonLordWonAgain()
+        {
+            GameData gd = toBattle(Mode.MAO, MAO_QUEST, 3000000);
+            gd.sd.lastBattle_firstHelp = true; // read when the fade-in ends
+            gd.sd.ango[0] = true;
+            gd.sd.kill_mao_num = 1;
+            Driver.frames(40);
+            Assert.Null(Driver.find("CanvasHome/Help7(Clone)"));
+            fight(ATTACK);
+
+            Assert.Contains("勇者は勝利した！", seen);
+            Assert.DoesNotContain("暗号を入手！", seen);
+            Assert.Equal(2, gd.sd.kill_mao_num);
+            Assert.Contains("「勇者BOX」が使えるようになった！", Driver.screen());
+        }
+
+        // the other braves join; the great demon lord's death blast comes after his fall
+        [Fact]
+        public void greatDemonLordWonWithHelpers()
+        {
+            GameData gd = toBattle(Mode.DAIMAO, DAIMAO_QUEST, 1000000, 2);
+            fight(ATTACK);
+
+            Assert.Contains("歴代勇者が駆けつけた！！", seen);
+            Assert.Contains("大魔王があらわれた！！", seen);
+            Assert.Contains("女勇者はこうげき！", seen);
+            Assert.Contains("大魔王は滅びの光を唱えた！", seen);
+            Assert.Contains("「レベダイマオウ」", seen);
+            Assert.True(gd.sd.kill_daimao && gd.sd.aoryu_killDaimao);
+        }
+
+        // hurt, the dragon calls monsters; when they are beaten it fights on, and its last attack follows its fall
+        [Fact]
+        public void blueDragonWon()
+        {
+            GameData gd = toBattle(Mode.AORYU, AORYU_QUEST, 3000000, 3);
+            fight(ATTACK);
+
+            Assert.Contains("アオリュウがさらに近づいてきた！！", seen);
+            Assert.Contains("を召喚した！", seen);
+            Assert.Contains("アオリュウが唸りを上げた！！", seen);
+            Assert.Contains("アオリュウは蒼の終焉を唱えた！", seen);
+            Assert.Equal(Win.WIN, gd.battleWin);
+            Assert.True(gd.sd.kill_aoryu);
+        }
+
+        // left unhurt for five turns, the dragon goes away
+        [Fact]
+        public void blueDragonLeaves()
+        {
+            GameData gd = toBattle(Mode.AORYU, AORYU_QUEST, 3000000);
+            fight(GUARD);
+
+            Assert.Contains("アオリュウが離れていく！！", seen);
+            Assert.Contains("アオリュウは遠くへ消えた！！", seen);
+            Assert.Equal(Win.ESCAPE_AORYU, gd.battleWin);
+            Assert.False(gd.sd.kill_aoryu);
+            Assert.Equal(0, gd.sd.questData[AORYU_QUEST].successNum + gd.sd.questData[AORYU_QUEST].failureNum);
+        }
+    }
+}
