@@ -113,7 +113,7 @@ namespace UnityEngine
 			return g;
 		}
 
-		// the active objects as a tree: name, a Text's contents, an InputField's text, a button's click path
+		// the active objects as a tree: name, a Text's contents, an Image's sprite, an InputField's text, a button's click path
 		public static string screen()
 		{
 			var sb = new StringBuilder();
@@ -126,6 +126,8 @@ namespace UnityEngine
 			sb.Append(indent).Append(g.name);
 			Text t = g.GetComponent<Text>();
 			if (t != null && t.enabled) sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');
+			Image im = g.GetComponent<Image>();
+			if (im != null && im.enabled && im.sprite != null) sb.Append(" <").Append(im.sprite.name).Append('>');
 			InputField f = g.GetComponent<InputField>();
 			if (f != null) sb.Append(" [input: ").Append(f.text).Append(']');
 			Button b = g.GetComponent<Button>();

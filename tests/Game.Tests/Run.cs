@@ -26,6 +26,8 @@ namespace Game.Tests
             // a new process would start with these statics fresh
             GameMain.scene = GameMain.Scene.NONE;
             GameMain.nextScene = GameMain.Scene.NONE;
+            SaveData.english = false;
+            Story.Story.skip = false;
             Driver.start(dataPath);
             return dataPath;
         }

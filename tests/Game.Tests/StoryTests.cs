@@ -14,10 +14,10 @@ namespace Game.Tests
         static string text(string path) => Driver.find(path).GetComponent<Text>().text;
         static Transform icon(int i) => Driver.find(LIST + "/Back").transform.GetChild(i + 1);
 
-        static GameData open(int unlock)
+        static GameData open(int unlock, bool english = false)
         {
             GameData gd = Run.toHome();
-            Story.Story.skip = false;
+            SaveData.english = english;
             gd.sd.unlock_story[unlock] = true;
             Assert.True(Driver.click("CanvasHome/buttonStory"));
             Driver.frames(2);
@@ -28,7 +28,6 @@ namespace Game.Tests
         [Fact]
         public void aStoryIsPlayedToItsEndThroughAChoice()
         {
-            SaveData.english = false;
             GameData gd = open(1);
             Assert.Equal("旅立ち", icon(0).GetComponentInChildren<Text>().text);
             Assert.Equal("？？？", icon(1).GetComponentInChildren<Text>().text);
@@ -79,25 +78,16 @@ namespace Game.Tests
         [Fact]
         public void skipPlaysTheStoryWithoutTapsInEnglish()
         {
-            SaveData.english = true;
-            try
-            {
-                open(2);
-                Assert.Equal("The North Cave", icon(1).GetComponentInChildren<Text>().text);
-                icon(1).GetComponent<Button>().onClick.Invoke();
-                Assert.True(Driver.click(STORY + "/button_skip"));
-                Driver.frames(15);
-                Assert.Contains("I will go at once.", Driver.screen());
-                Driver.frames(15);
-                Assert.Null(Driver.find(STORY));
-                Assert.True(Driver.find(LIST).activeSelf);
-                Assert.Empty(Driver.errors);
-            }
-            finally
-            {
-                SaveData.english = false;
-                Story.Story.skip = false;
-            }
+            open(2, true);
+            Assert.Equal("The North Cave", icon(1).GetComponentInChildren<Text>().text);
+            Assert.True(Driver.click(LIST + "/Back/icon_base(Clone)#2"));
+            Assert.True(Driver.click(STORY + "/button_skip"));
+            Driver.frames(15);
+            Assert.Contains("I will go at once.", Driver.screen());
+            Driver.frames(15);
+            Assert.Null(Driver.find(STORY));
+            Assert.True(Driver.find(LIST).activeSelf);
+            Assert.Empty(Driver.errors);
         }
 
         [Fact]
