@@ -107,7 +107,7 @@ namespace ParaWindow
 
                 if (activeBrave)
                 {
-                    transform.parent.FindChild("Brave").GetComponent<BraveCtr>().setName(name);
+                    GameObject.Find("CanvasHome").transform.FindChild("Brave").GetComponent<BraveCtr>().setName(name);
                 }
                 
                 // Saves only when the name changed.
