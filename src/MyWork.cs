@@ -58,6 +58,18 @@ public class MyWork : MonoBehaviour {
         /// The tile next to (x, y) in dir.
         /// </summary>
         public TilePos(int x, int y, Direction dir) : this(x + Dir.x(dir), y + Dir.y(dir)) { }
+
+        /// <summary>
+        /// Two positions are equal when they name the same tile.
+        /// </summary>
+        public static bool operator ==(TilePos a, TilePos b)
+        {
+            if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return ReferenceEquals(a, b);
+            return a.x == b.x && a.y == b.y;
+        }
+        public static bool operator !=(TilePos a, TilePos b) { return !(a == b); }
+        public override bool Equals(object o) { return o is TilePos && this == (TilePos)o; }
+        public override int GetHashCode() { return x * 1000 + y; }
     }
 
     //---確率・乱数

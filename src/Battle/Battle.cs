@@ -718,7 +718,7 @@ namespace Battle
 		private bool blink_on;
 		private float blink_c;
 		public Renderer[] rend_aoryu;
-		private Renderer[] blink_rends;
+		private Renderer[] blink_rends = new Renderer[0];
 		private int blink_v;
 
 

@@ -63,6 +63,8 @@ namespace UnityEngine
 			if (s != null) { cur = s; elapsed = normalizedTime * s.length; }
 		}
 		public void Rebind() { cur = null; elapsed = 0; }
+		// as the engine does, an animator switched off starts again from its entry state
+		void OnDisable() { Rebind(); }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{

@@ -69,17 +69,19 @@ namespace Game.Tests
         /// Taps through the battle; when the braves wait for commands, each picks the skill and the
         /// first target offered. Ends when the battle is gone.
         /// </summary>
-        void fight(int skill)
+        void fight(int skill, string guardFrom = null, int guardFor = 0)
         {
             for (int i = 0; i < 400 && Driver.find("Battle(Clone)") != null; i++)
             {
+                int s = guardFrom != null && seen.Contains(guardFrom) && guardFor-- > 0 ? GUARD : skill;
+                if (guardFrom != null) { System.IO.File.AppendAllText("/tmp/bf.log", i + " " + s + " " + string.Join(",", Driver.find("Battle(Clone)/Canvas_battle0/Battle (1)").GetComponent<Battle.Battle>().pos_summon_used) + " " + Driver.find(B2 + "TextWindow/Text")?.GetComponent<Text>().text.Replace("\n"," ") + "\n"); }
                 Driver.click("CanvasHome/Help7(Clone)/button_end");
                 foreach (GameObject face in clones(B2 + "Faces", "FaceIcon(Clone)"))
                 {
                     if (face == null) { break; } // the battle ended
                     press(face);
                     if (Driver.find(B2 + "SkillBar")?.activeSelf != true) { continue; }
-                    GameObject icon = clones(B2 + "SkillBar/Scroll", "SkillIcon(Clone)")[skill];
+                    GameObject icon = clones(B2 + "SkillBar/Scroll", "SkillIcon(Clone)")[s];
                     press(icon); // shows what it does
                     press(icon); // picks it
                     GameObject target = clones(B2 + "Targets", "TargetIcon(Clone)").Find(g => g.GetComponent<Button>().interactable);
@@ -207,6 +209,29 @@ namespace Game.Tests
             Assert.Equal(Win.ESCAPE_AORYU, gd.battleWin);
             Assert.False(gd.sd.kill_aoryu);
             Assert.Equal(0, gd.sd.questData[AORYU_QUEST].successNum + gd.sd.questData[AORYU_QUEST].failureNum);
+        }
+
+        // a party strong enough to fell the dragon before it ever starts to glow
+        [Fact]
+        public void blueDragonWonAtOnce()
+        {
+            GameData gd = toBattle(Mode.AORYU, AORYU_QUEST, 300000000);
+            fight(ATTACK);
+
+            Assert.DoesNotContain("アオリュウが発光しはじめた！", seen);
+            Assert.Contains("アオリュウは蒼の終焉を唱えた！", seen);
+            Assert.True(gd.sd.kill_aoryu);
+        }
+
+        // hurt past 75% and then left alone, the dragon's monsters fill every slot; the tail then
+        // may call no more
+        [Fact]
+        public void blueDragonSlotsFull()
+        {
+            GameData gd = toBattle(Mode.AORYU, AORYU_QUEST, 3000000, 3);
+            fight(ATTACK, "アオリュウが発光しはじめた！", 250);
+
+            Assert.True(gd.sd.kill_aoryu);
         }
     }
 }

@@ -18,10 +18,7 @@ namespace Game.Tests
 
         static void menu(string button)
         {
-            Assert.True(Driver.click("CanvasHome/buttonMenu"));
-            Driver.frames(30);
-            Assert.True(Driver.click("CanvasHome/MenuBar/Menu/" + button));
-            Driver.frames(30);
+            Run.menu(button, 30);
         }
 
         // the box's slots are clones of one name: the i-th brave's slot is the (i+1)-th
@@ -182,11 +179,15 @@ namespace Game.Tests
             Assert.False(shown(BOX + "/button_bravechange"));
             Assert.False(shown(BOX + "/button_bravedel"));
             Assert.Equal("", text(BOX + "/layer_parawindow/ParaWindow(Clone)/PagePara/Mao"));
+            // renamed from the box, the active brave's new name shows at home
+            Assert.True(Driver.type(BOX + "/layer_parawindow/ParaWindow(Clone)/PagePara/Name", "Ares"));
             Assert.True(Driver.click(BOX + "/layer_parawindow/ParaWindow(Clone)/button_pageNext"));
             Assert.True(Driver.click(BOX + "/layer_parawindow/ParaWindow(Clone)/button_pageNext"));
             Driver.frames(1);
             Assert.Null(Driver.find(BOX + "/layer_parawindow/ParaWindow(Clone)"));
             Assert.False(ParaWindow.ParaWindow.boxmode);
+            Assert.Equal("Ares", homeName);
+            Assert.Empty(Driver.errors);
         }
 
         [Fact]

@@ -20,20 +20,14 @@ namespace Game.Tests
         // the brave at a level with full HP, the pub unlocked
         static void setUp(int lv)
         {
-            gd.addLv(lv - gd.getLv());
-            CharacterData c = gd.getBraveData().cData;
-            c.enableLvToPara();
-            c.setPara(CharacterData.Para.HP, c.getHpMax());
+            Run.braveAt(lv);
             gd.unlockFunction(SaveData.UnlockFunction.MINIGAME3);
         }
 
         // from the menu through the first help and the opening to the bet (or, with no chips, the match)
         static void enter(string until = MC + "Tip")
         {
-            Assert.True(Driver.click("CanvasHome/buttonMenu"));
-            Driver.frames(30);
-            Assert.True(Driver.click("CanvasHome/MenuBar/Menu/buttonPub"));
-            Driver.frames(60);
+            Run.menu("buttonPub", 60);
             Assert.True(Driver.click("CanvasHome/Help6(Clone)/button_end"));
             Driver.frames(40);
             Assert.Equal("勇者は酒場に訪れた…\n", text("TextWindow/Text"));

@@ -22,10 +22,7 @@ namespace Game.Tests
         {
             gd.addLv(lv - gd.getLv());
             gd.unlockFunction(SaveData.UnlockFunction.RANKING);
-            Assert.True(Driver.click("CanvasHome/buttonMenu"));
-            Driver.frames(30);
-            Assert.True(Driver.click("CanvasHome/MenuBar/Menu/buttonRanking"));
-            Driver.frames(60);
+            Run.menu("buttonRanking", 60);
         }
 
         // the OK windows closed, then the ranking

@@ -51,5 +51,28 @@ namespace Game.Tests
             Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
             return GameObject.Find("GameData").GetComponent<GameData>();
         }
+
+        /// <summary>
+        /// The active brave at a level, with its parameters for that level and full HP.
+        /// </summary>
+        public static void braveAt(int lv)
+        {
+            GameData gd = GameObject.Find("GameData").GetComponent<GameData>();
+            gd.addLv(lv - gd.getLv());
+            CharacterData c = gd.getBraveData().cData;
+            c.enableLvToPara();
+            c.setPara(CharacterData.Para.HP, c.getHpMax());
+        }
+
+        /// <summary>
+        /// Opens the menu from the home screen and presses one of its buttons.
+        /// </summary>
+        public static void menu(string button, int frames)
+        {
+            Assert.True(Driver.click("CanvasHome/buttonMenu"));
+            Driver.frames(30);
+            Assert.True(Driver.click("CanvasHome/MenuBar/Menu/" + button));
+            Driver.frames(frames);
+        }
     }
 }

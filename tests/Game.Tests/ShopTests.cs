@@ -19,10 +19,7 @@ namespace Game.Tests
         {
             gd.addGold(gold - gd.getGold());
             gd.unlockFunction(SaveData.UnlockFunction.SHOP);
-            Assert.True(Driver.click("CanvasHome/buttonMenu"));
-            Driver.frames(30);
-            Assert.True(Driver.click("CanvasHome/MenuBar/Menu/buttonShop"));
-            Driver.frames(30);
+            Run.menu("buttonShop", 30);
         }
 
         static void buy(int item)

@@ -38,10 +38,7 @@ namespace Game.Tests
         // from the menu to the first command prompt, through the first help, the opening and the appearance
         static void enter()
         {
-            Assert.True(Driver.click("CanvasHome/buttonMenu"));
-            Driver.frames(30);
-            Assert.True(Driver.click("CanvasHome/MenuBar/Menu/buttonTower"));
-            Driver.frames(60);
+            Run.menu("buttonTower", 60);
             Assert.True(Driver.click("CanvasHome/Help4(Clone)/button_end"));
             tapUntil("");
         }
