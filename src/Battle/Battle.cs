@@ -1753,7 +1753,7 @@ namespace Battle
 							int[] pers = {
 								40,
 								35,40,
-								10
+								battle_summmon_get_emptySlotNum() == 0 ? 0 : 10
 							};
 							c.skill = selectSkillRancom(skills, pers);
 						}
@@ -1767,7 +1767,7 @@ namespace Battle
 							int[] pers = {
 								40,
 								35,35,40,
-								10
+								battle_summmon_get_emptySlotNum() == 0 ? 0 : 10
 							};
 							c.skill = selectSkillRancom(skills, pers);
 						}

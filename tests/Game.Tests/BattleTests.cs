@@ -66,22 +66,21 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Taps through the battle; when the braves wait for commands, each picks the skill and the
-        /// first target offered. Ends when the battle is gone.
+        /// Taps through the battle; when the braves wait for commands, each picks the skill (or the
+        /// one pick names) and the first target offered. Ends when the battle is gone.
         /// </summary>
-        void fight(int skill, string guardFrom = null, int guardFor = 0)
+        void fight(int skill) => fight(() => skill);
+        void fight(System.Func<int> pick)
         {
-            for (int i = 0; i < 400 && Driver.find("Battle(Clone)") != null; i++)
+            for (int i = 0; i < 1000 && Driver.find("Battle(Clone)") != null; i++)
             {
-                int s = guardFrom != null && seen.Contains(guardFrom) && guardFor-- > 0 ? GUARD : skill;
-                if (guardFrom != null) { System.IO.File.AppendAllText("/tmp/bf.log", i + " " + s + " " + string.Join(",", Driver.find("Battle(Clone)/Canvas_battle0/Battle (1)").GetComponent<Battle.Battle>().pos_summon_used) + " " + Driver.find(B2 + "TextWindow/Text")?.GetComponent<Text>().text.Replace("\n"," ") + "\n"); }
                 Driver.click("CanvasHome/Help7(Clone)/button_end");
                 foreach (GameObject face in clones(B2 + "Faces", "FaceIcon(Clone)"))
                 {
                     if (face == null) { break; } // the battle ended
                     press(face);
                     if (Driver.find(B2 + "SkillBar")?.activeSelf != true) { continue; }
-                    GameObject icon = clones(B2 + "SkillBar/Scroll", "SkillIcon(Clone)")[s];
+                    GameObject icon = clones(B2 + "SkillBar/Scroll", "SkillIcon(Clone)")[pick()];
                     press(icon); // shows what it does
                     press(icon); // picks it
                     GameObject target = clones(B2 + "Targets", "TargetIcon(Clone)").Find(g => g.GetComponent<Button>().interactable);
@@ -211,11 +210,11 @@ namespace Game.Tests
             Assert.Equal(0, gd.sd.questData[AORYU_QUEST].successNum + gd.sd.questData[AORYU_QUEST].failureNum);
         }
 
-        // a party strong enough to fell the dragon before it ever starts to glow
+        // four braves at the level cap fell the dragon before it ever starts to glow
         [Fact]
         public void blueDragonWonAtOnce()
         {
-            GameData gd = toBattle(Mode.AORYU, AORYU_QUEST, 300000000);
+            GameData gd = toBattle(Mode.AORYU, AORYU_QUEST, CharacterData.PARA_VALUE_MAX, 3);
             fight(ATTACK);
 
             Assert.DoesNotContain("アオリュウが発光しはじめた！", seen);
@@ -223,13 +222,20 @@ namespace Game.Tests
             Assert.True(gd.sd.kill_aoryu);
         }
 
-        // hurt past 75% and then left alone, the dragon's monsters fill every slot; the tail then
-        // may call no more
+        // glowing, the dragon may have monsters in all four summon slots (as when left alone; filled
+        // here at once): no part calls more while the party guards a few turns, then wins
         [Fact]
         public void blueDragonSlotsFull()
         {
-            GameData gd = toBattle(Mode.AORYU, AORYU_QUEST, 3000000, 3);
-            fight(ATTACK, "アオリュウが発光しはじめた！", 250);
+            GameData gd = toBattle(Mode.AORYU, AORYU_QUEST, 4000000, 3);
+            bool[] slots = Driver.find("Battle(Clone)/Canvas_battle0/Battle (1)").GetComponent<Battle.Battle>().pos_summon_used;
+            int picks = 0;
+            fight(() =>
+            {
+                if (!seen.Contains("アオリュウが発光しはじめた！")) { return ATTACK; }
+                if (picks++ == 0) { System.Array.Fill(slots, true); }
+                return picks < 30 ? GUARD : ATTACK;
+            });
 
             Assert.True(gd.sd.kill_aoryu);
         }
