@@ -455,9 +455,18 @@ public class GameData : MonoBehaviour
     {
         sd.questData[id].challengeNum++;
     }
+    /// <summary>
+    /// A quest with a scenario opens its story the first time it succeeds.
+    /// </summary>
     public void addQuestSuccessNum(int id)
     {
         sd.questData[id].successNum++;
+        int story = lib_q.get(id, QuestDataLib.Para.SCENARIOID);
+        if (story > 0 && !sd.unlock_story[story])
+        {
+            sd.unlock_story[story] = true;
+            storyNew = true;
+        }
     }
     public void addQuestFailureNum(int id)
     {

@@ -1,8 +1,7 @@
 using LitJson;
 
 /// <summary>
-/// A parsed JSON reply of the game's web scripts. A key the reply lacks reads as 0 or an empty
-/// string.
+/// A parsed JSON reply of the game's web scripts.
 /// </summary>
 public class Json {
 
@@ -13,12 +12,10 @@ public class Json {
     }
 
     public int getInt(string key){
-        if(!data.ContainsKey(key)) return 0;
         return int.Parse(data[key].ToString());
     }
 
     public string getStr(string key){
-        if(!data.ContainsKey(key)) return string.Empty;
         return data[key].ToString();
     }
 

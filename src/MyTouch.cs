@@ -1,6 +1,6 @@
 /// <summary>
 /// Touch helper that GameMain makes at start; taps reach the game through Input and buttons, so it
-/// holds nothing yet.
+/// holds nothing.
 /// </summary>
 public class MyTouch {
 }

@@ -17,12 +17,8 @@ public class MyUIImageNum : MonoBehaviour {
     public Image img_base;
     public Image img_gauge;
     public int spriteW = 20;
-    public int digitMax = 10;
+    int digitMax = 10;
 
-    /// <summary>
-    /// The number shown.
-    /// </summary>
-    public int num;
     public int digitNow;
     /// <summary>
     /// One slot per possible digit; the slots after the digits shown are null.
@@ -58,7 +54,6 @@ public class MyUIImageNum : MonoBehaviour {
     public void setNum(int x)
     {
         if (makeImages == null) { init(); }
-        num = x;
         string s = "" + x;
         for (int i = 0; i < digitMax; i++)
         {

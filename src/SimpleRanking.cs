@@ -41,7 +41,6 @@ public class SimpleRanking {
     public void firstStart(){
         cgi = new CGIctr();
         cgi.init(gd);
-        CGIctr.loginOK = false;
 
         // The name goes to the server when it is new, or when the account is made (or restored)
         // this time, so a name typed while offline is registered at a later start.

@@ -11,7 +11,7 @@ namespace Game.Tests
     public class HomeTests
     {
         static GameData gd => GameObject.Find("GameData").GetComponent<GameData>();
-        static int shownLv => Driver.find("CanvasHome/Brave/Para/Lv").GetComponent<MyUIImageNum>().num;
+        static int shownLv => Run.shownNum("CanvasHome/Brave/Para/Lv");
         static string text(string path) => Driver.find(path).GetComponent<Text>().text;
         static int tap => GameObject.Find("GameCtr").GetComponent<GameMain>().calcBaseLv();
 

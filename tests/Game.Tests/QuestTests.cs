@@ -45,7 +45,7 @@ namespace Game.Tests
             Assert.Contains("q_success", Driver.played);
             Driver.frames(30);
             Assert.Empty(cards);
-            Assert.Equal(gd.getLv(), Driver.find("CanvasHome/Brave/Para/Lv").GetComponent<MyUIImageNum>().num);
+            Assert.Equal(gd.getLv(), Run.shownNum("CanvasHome/Brave/Para/Lv"));
             Assert.Empty(Driver.errors);
         }
 

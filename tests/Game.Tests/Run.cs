@@ -26,6 +26,7 @@ namespace Game.Tests
             // a new process would start with these statics fresh
             GameMain.scene = GameMain.Scene.NONE;
             GameMain.nextScene = GameMain.Scene.NONE;
+            CGIctr.loginOK = false;
             SaveData.english = false;
             Story.Story.skip = false;
             Driver.start(dataPath);
@@ -62,6 +63,19 @@ namespace Game.Tests
             CharacterData c = gd.getBraveData().cData;
             c.enableLvToPara();
             c.setPara(CharacterData.Para.HP, c.getHpMax());
+        }
+
+        /// <summary>
+        /// The number a digit display shows: its digit pictures' names, left to right.
+        /// </summary>
+        public static int shownNum(string path)
+        {
+            string s = string.Empty;
+            foreach (Transform t in Driver.find(path).transform)
+            {
+                if (t.gameObject.activeSelf) { s += t.GetComponent<UnityEngine.UI.Image>().sprite.name; }
+            }
+            return int.Parse(s);
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace Game.Tests
             Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
             Assert.Null(Driver.find("CanvasHome/Help1(Clone)"));
             Assert.Equal(lv, gd.getLv());
-            Assert.Equal(lv, Driver.find("CanvasHome/Brave/Para/Lv").GetComponent<MyUIImageNum>().num);
+            Assert.Equal(lv, Run.shownNum("CanvasHome/Brave/Para/Lv"));
             Assert.Equal("120", text("CanvasHome/Gold"));
             Assert.Equal(7, gd.getSindo());
             Assert.Equal(4, Assert.Single(cards).ID);

@@ -91,13 +91,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void anUnlockedStoryNeverShownPutsTheBadgeOnUntilTheListOpens()
+        public void aQuestOpensItsStoryAndTheBadgeStaysOnUntilTheListOpens()
         {
             string path = Run.newDataPath();
             GameData gd = Run.toHome(path);
             Driver.frames(20);
             Assert.False(Driver.find("CanvasHome/buttonStory/New").activeSelf);
-            gd.sd.unlock_story[3] = true;
+            // quest 81 carries story 3: its first success opens it
+            gd.addQuestSuccessNum(81);
+            Assert.True(gd.sd.unlock_story[3]);
+            Driver.frames(20);
+            Assert.True(Driver.find("CanvasHome/buttonStory/New").activeSelf);
             gd.save();
             Driver.quit();
 
