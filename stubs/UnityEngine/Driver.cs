@@ -45,6 +45,7 @@ namespace UnityEngine
 		// invokes the Button.onClick of the active object at path, then runs one frame
 		public static bool click(string path)
 		{
+			World.startPending();
 			GameObject g = find(path);
 			Button b = g != null && g.activeInHierarchy ? g.GetComponent<Button>() : null;
 			if (b == null || !clickable(b)) return false;
@@ -79,6 +80,7 @@ namespace UnityEngine
 		// sets the InputField text at path and ends the edit (its onValueChanged and onEndEdit listeners run)
 		public static bool type(string path, string text)
 		{
+			World.startPending();
 			InputField f = find(path)?.GetComponent<InputField>();
 			if (f == null) return false;
 			try { f.text = text; f.onEndEdit.Invoke(f.text); } catch (Exception e) { Debug.LogException(e); }

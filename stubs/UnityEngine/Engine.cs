@@ -95,7 +95,7 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage => SystemLanguage.Japanese;
 		// reachable when the setting GAME_SERVER_URL names a server (the only one WWW talks to)
 		public static NetworkReachability internetReachability => string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")) ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static int targetFrameRate = 60;
+		public static int targetFrameRate = -1;
 		public static bool runInBackground;
 		public static void OpenURL(string url) => Driver.openedUrl = url;
 		public static void Quit() => Driver.quitRequested = true;

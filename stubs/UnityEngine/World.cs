@@ -110,8 +110,7 @@ namespace UnityEngine
 		{
 			Time.frameCount++;
 			Time.time += Time.deltaTime;
-			Component[] list = comps.ToArray();
-			foreach (Component c in list) if (c.onEnabled && !c.destroyed && !c.started) { c.started = true; send(c, "Start"); }
+			Component[] list = startPending();
 			foreach (Component c in list) if (c.onEnabled && !c.destroyed && c.started) send(c, "Update");
 			foreach (Component c in list) if (c.onEnabled && !c.destroyed && c.started) send(c, "LateUpdate");
 			foreach (Component c in list) if (c is Animator a && a.onEnabled && !a.destroyed) a.step();
@@ -120,6 +119,14 @@ namespace UnityEngine
 			foreach (var d in due) destroyNow(d.o);
 			comps.RemoveAll(c => c.destroyed);
 			Input.endFrame();
+		}
+
+		// Start for the components that have not started; input waits for it too
+		internal static Component[] startPending()
+		{
+			Component[] list = comps.ToArray();
+			foreach (Component c in list) if (c.onEnabled && !c.destroyed && !c.started) { c.started = true; send(c, "Start"); }
+			return list;
 		}
 
 		// ---- Destroy: at the end of the frame (or after t seconds)

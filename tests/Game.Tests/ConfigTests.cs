@@ -34,51 +34,41 @@ namespace Game.Tests
         [Fact]
         public void englishVolumesAndLiteModeAreKeptAfterARestart()
         {
-            try
-            {
-                string data = Run.newDataPath();
-                GameData gd = Run.toHome(data);
-                gd.sd.ango[1] = true;
-                openConfig();
-                Assert.Equal("設定", text(CONFIG + "/Title"));
-                Assert.Equal("Game version " + GameData.APPVERSION, text(CONFIG + "/Ver"));
-                Assert.Equal("?????    " + SaveData.angoJp[1] + "    " + string.Concat(Enumerable.Repeat("?????    ", 10)), text(CONFIG + "/Pass"));
+            string data = Run.newDataPath();
+            GameData gd = Run.toHome(data);
+            gd.sd.ango[1] = true;
+            openConfig();
+            Assert.Equal("設定", text(CONFIG + "/Title"));
+            Assert.Equal("Game version " + GameData.APPVERSION, text(CONFIG + "/Ver"));
+            Assert.Equal("?????    " + SaveData.angoJp[1] + "    " + string.Concat(Enumerable.Repeat("?????    ", 10)), text(CONFIG + "/Pass"));
 
-                Assert.True(Driver.click(CONFIG + "/click_eng"));
-                Assert.Equal("Config", text(CONFIG + "/Title"));
-                Assert.Equal("Lite mode", text(CONFIG + "/click_lite/Text"));
-                Assert.StartsWith("?????    " + SaveData.angoEn[1] + "    ", text(CONFIG + "/Pass"));
-                Driver.find(CONFIG + "/changeBgm").GetComponent<Slider>().value = 0.25f;
-                Driver.find(CONFIG + "/changeSe").GetComponent<Slider>().value = 0.5f;
-                Assert.True(Driver.click(CONFIG + "/click_lite"));
-                Assert.Equal(30, Application.targetFrameRate);
-                Assert.True(Driver.click(CONFIG + "/backButton"));
-                Driver.frames(2);
-                Assert.Null(Driver.find(CONFIG));
-                Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
-                Assert.Empty(Driver.errors);
+            Assert.True(Driver.click(CONFIG + "/click_eng"));
+            Assert.Equal("Config", text(CONFIG + "/Title"));
+            Assert.Equal("Lite mode", text(CONFIG + "/click_lite/Text"));
+            Assert.StartsWith("?????    " + SaveData.angoEn[1] + "    ", text(CONFIG + "/Pass"));
+            Driver.find(CONFIG + "/changeBgm").GetComponent<Slider>().value = 0.25f;
+            Driver.find(CONFIG + "/changeSe").GetComponent<Slider>().value = 0.5f;
+            Assert.True(Driver.click(CONFIG + "/click_lite"));
+            Assert.Equal(30, Application.targetFrameRate);
+            Assert.True(Driver.click(CONFIG + "/backButton"));
+            Driver.frames(2);
+            Assert.Null(Driver.find(CONFIG));
+            Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
+            Assert.Empty(Driver.errors);
 
-                SaveData.english = false;
-                Application.targetFrameRate = 60;
-                Run.toHome(data);
-                Assert.True(SaveData.english);
-                Assert.Equal(30, Application.targetFrameRate);
-                openConfig();
-                Assert.Equal("Config", text(CONFIG + "/Title"));
-                Assert.Equal(0.25f, Driver.find(CONFIG + "/changeBgm").GetComponent<Slider>().value);
-                Assert.Equal(0.5f, Driver.find(CONFIG + "/changeSe").GetComponent<Slider>().value);
+            Run.toHome(data);
+            Assert.True(SaveData.english);
+            Assert.Equal(30, Application.targetFrameRate);
+            openConfig();
+            Assert.Equal("Config", text(CONFIG + "/Title"));
+            Assert.Equal(0.25f, Driver.find(CONFIG + "/changeBgm").GetComponent<Slider>().value);
+            Assert.Equal(0.5f, Driver.find(CONFIG + "/changeSe").GetComponent<Slider>().value);
 
-                Assert.True(Driver.click(CONFIG + "/click_lite"));
-                Assert.Equal(-1, Application.targetFrameRate);
-                Assert.True(Driver.click(CONFIG + "/click_jap"));
-                Assert.Equal("設定", text(CONFIG + "/Title"));
-                Assert.False(SaveData.english);
-            }
-            finally
-            {
-                SaveData.english = false;
-                Application.targetFrameRate = 60;
-            }
+            Assert.True(Driver.click(CONFIG + "/click_lite"));
+            Assert.Equal(-1, Application.targetFrameRate);
+            Assert.True(Driver.click(CONFIG + "/click_jap"));
+            Assert.Equal("設定", text(CONFIG + "/Title"));
+            Assert.False(SaveData.english);
         }
 
         [Fact]

@@ -74,7 +74,6 @@ namespace Game.Tests
         public void hpComesBackForEachWholeMinute(int lv, int minutes, int percent)
         {
             Run.toHome();
-            HpCtr.recoverOn();
             gd.addLv(lv - 1);
             CharacterData c = gd.getBraveData().cData;
             c.enableLvToPara();

@@ -13,6 +13,12 @@ namespace Game.Tests
     /// </summary>
     public static class Run
     {
+        // the tests start their own server where they need one
+        static Run()
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+        }
+
         public static string newDataPath()
         {
             string path = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
@@ -29,6 +35,8 @@ namespace Game.Tests
             CGIctr.loginOK = false;
             SaveData.english = false;
             Story.Story.skip = false;
+            HpCtr.recoverOn();
+            Application.targetFrameRate = -1;
             Driver.start(dataPath);
             return dataPath;
         }
@@ -41,13 +49,15 @@ namespace Game.Tests
         {
             start(dataPath);
             Driver.frames(3);
-            if (Driver.find("CanvasHome/NameEntry(Clone)") != null)
+            // a new player is asked for a name and then shown the first help
+            bool newPlayer = Driver.find("CanvasHome/NameEntry(Clone)") != null;
+            if (newPlayer)
             {
                 Driver.type("CanvasHome/NameEntry(Clone)/InputField", "Tester");
                 Driver.click("CanvasHome/NameEntry(Clone)/OK");
             }
             Driver.frames(5);
-            Driver.click("CanvasHome/Help1(Clone)/button_end");
+            Assert.Equal(newPlayer, Driver.click("CanvasHome/Help1(Clone)/button_end"));
             Driver.frames(5);
             Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
             return GameObject.Find("GameData").GetComponent<GameData>();

@@ -44,7 +44,6 @@ namespace Game.Tests
         [Fact]
         public void hpAndQuestsThatCameDueWhileClosedAreCaughtUpUpToTheStock()
         {
-            HpCtr.recoverOn();
             string path = Run.newDataPath();
             Run.toHome(path);
             CharacterData c = gd.getBraveData().cData;

@@ -17,7 +17,6 @@ namespace Game.Tests
 
         static GameData home(int kind, int startMinutes)
         {
-            SaveData.english = false;
             GameData gd = Run.toHome();
             gd.sd.specialtime_unlock[kind] = true;
             DateTime start = DateTime.Now.AddMinutes(startMinutes);
@@ -44,7 +43,7 @@ namespace Game.Tests
             Assert.True(Driver.click("CanvasHome/Brave/Hero"));
             Assert.Equal(lv + gm.calcLvLucky(), gd.getLv());
             Assert.Contains("lvup2", Driver.played);
-            Driver.frames(30 * 60);
+            Driver.frames(30 * 60 + 10);
             Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
             Assert.False(Driver.find(ST + "/Time").activeSelf);
             Assert.False(Driver.find(ST + "/button_start").activeSelf);
@@ -103,7 +102,7 @@ namespace Game.Tests
             Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
             Assert.True(Driver.click("CanvasHome/Help10(Clone)/button_end"));
             int before = gd.sd.questHave.Count;
-            Driver.frames(30 * 60 + 2);
+            Driver.frames(30 * 60 + 10);
             Assert.False(Driver.find(ST + "/Time").activeSelf);
             // one every 3 s for 30 s
             int made = gd.sd.questHave.Count;

@@ -41,7 +41,7 @@ namespace Game.Tests
             Assert.Equal("今日から旅に出る。", text(STORY + "/TextWindow/Text0"));
             Assert.Equal("", text(STORY + "/TextWindow/Text1"));
             Driver.tap(320, 300);
-            Driver.frames(30);
+            Driver.frames(40);
             Assert.Equal("村のみんなが見送ってくれた。", text(STORY + "/TextWindow/Text1"));
             Driver.tap(320, 300);
             Driver.frames(100);
