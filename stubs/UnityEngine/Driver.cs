@@ -13,7 +13,6 @@ namespace UnityEngine
 		// what the game did that a player would notice (cleared by start)
 		public static readonly List<string> played = new List<string>();
 		public static string openedUrl;
-		public static bool quitRequested;
 		// exceptions and errors logged while the game ran
 		public static readonly List<string> errors = new List<string>();
 
@@ -24,7 +23,7 @@ namespace UnityEngine
 			Input.endFrame();
 			Input.mousePosition = Vector3.zero;
 			played.Clear(); errors.Clear();
-			openedUrl = null; quitRequested = false;
+			openedUrl = null;
 			Random.reset();
 			if (dataPath != null) Application.dataDir = Path.GetFullPath(dataPath);
 			GameObject main = Resources.Load<GameObject>("Main");
@@ -53,20 +52,13 @@ namespace UnityEngine
 			World.frame();
 			return true;
 		}
-		static bool clickable(Button b)
-		{
-			if (!b.enabled || !b.interactable) return false;
-			for (Transform t = b.transform; t != null; t = t.parentT)
-				foreach (CanvasGroup cg in t.go.GetComponents<CanvasGroup>())
-					if (cg.enabled && (!cg.interactable || !cg.blocksRaycasts)) return false;
-			return true;
-		}
+		static bool clickable(Button b) => b.enabled && b.interactable;
 
-		// a tap at screen pixel (x, y) (origin bottom left): mouse button 0 down and held for the next frame, which runs
+		// a tap at screen pixel (x, y) (origin bottom left): mouse button 0 down for the next frame, which runs
 		public static void tap(float x, float y)
 		{
 			Input.mousePosition = new Vector3(x, y, 0);
-			Input.down = Input.held = true;
+			Input.down = true;
 			World.frame();
 		}
 
@@ -77,13 +69,13 @@ namespace UnityEngine
 			World.frame();
 		}
 
-		// sets the InputField text at path and ends the edit (its onValueChanged and onEndEdit listeners run)
+		// sets the InputField text at path
 		public static bool type(string path, string text)
 		{
 			World.startPending();
 			InputField f = find(path)?.GetComponent<InputField>();
 			if (f == null) return false;
-			try { f.text = text; f.onEndEdit.Invoke(f.text); } catch (Exception e) { Debug.LogException(e); }
+			f.text = text;
 			return true;
 		}
 

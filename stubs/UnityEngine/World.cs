@@ -12,7 +12,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		// behaviours in the scene, in creation order
 		internal static readonly List<Component> comps = new List<Component>();
-		static readonly List<(Object o, float t)> doomed = new List<(Object, float)>();
+		static readonly List<Object> doomed = new List<Object>();
 		static readonly Dictionary<(Type, string), MethodInfo> msgs = new Dictionary<(Type, string), MethodInfo>();
 		static readonly Dictionary<Type, FieldInfo[]> serial = new Dictionary<Type, FieldInfo[]>();
 
@@ -31,7 +31,6 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in all()) { g.destroyed = true; foreach (Component c in g.comps) c.destroyed = true; }
 			roots.Clear(); comps.Clear(); doomed.Clear();
-			Time.time = 0; Time.frameCount = 0;
 		}
 
 		// ---- messages (the game's Start/Update/... are private, found by reflection)
@@ -76,9 +75,6 @@ namespace UnityEngine
 		internal static Component addComponent(GameObject g, Type t)
 		{
 			if (typeof(Transform).IsAssignableFrom(t)) return g.tr;
-			foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type rt in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (rt != null && g.GetComponent(rt) == null) addComponent(g, rt);
 			Component c = (Component)Activator.CreateInstance(t, true);
 			c.go = g;
 			g.comps.Add(c);
@@ -108,15 +104,13 @@ namespace UnityEngine
 		// ---- the frame loop
 		internal static void frame()
 		{
-			Time.frameCount++;
-			Time.time += Time.deltaTime;
 			Component[] list = startPending();
 			foreach (Component c in list) if (c.onEnabled && !c.destroyed && c.started) send(c, "Update");
 			foreach (Component c in list) if (c.onEnabled && !c.destroyed && c.started) send(c, "LateUpdate");
 			foreach (Component c in list) if (c is Animator a && a.onEnabled && !a.destroyed) a.step();
-			var due = doomed.FindAll(d => d.t <= Time.time + 1e-4f);
-			doomed.RemoveAll(d => d.t <= Time.time + 1e-4f);
-			foreach (var d in due) destroyNow(d.o);
+			Object[] due = doomed.ToArray();
+			doomed.Clear();
+			foreach (Object o in due) destroyNow(o);
 			comps.RemoveAll(c => c.destroyed);
 			Input.endFrame();
 		}
@@ -129,10 +123,10 @@ namespace UnityEngine
 			return list;
 		}
 
-		// ---- Destroy: at the end of the frame (or after t seconds)
-		internal static void destroy(Object o, float t)
+		// ---- Destroy: at the end of the frame
+		internal static void destroy(Object o)
 		{
-			if (o != null) doomed.Add((o, Time.time + t));
+			if (o != null) doomed.Add(o);
 		}
 		internal static void destroyNow(Object o)
 		{
@@ -181,7 +175,7 @@ namespace UnityEngine
 		}
 		static GameObject cloneTree(GameObject src, Dictionary<object, object> map)
 		{
-			var g = new GameObject(src.name, false) { tag = src.tag, layer = src.layer, self = src.self };
+			var g = new GameObject(src.name) { tag = src.tag, self = src.self };
 			map[src] = g;
 			map[src.tr] = g.tr;
 			foreach (Component c in src.comps)

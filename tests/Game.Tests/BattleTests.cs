@@ -1,8 +1,6 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Mode = Battle.Battle.Mode;
 using Win = Battle.Battle.Win;
 
 namespace Game.Tests
@@ -21,8 +19,8 @@ namespace Game.Tests
         // what the text window showed while fighting
         string seen = "";
 
-        // the boss card's tap (QuestWindow): the quest is used up and counted, then the battle scene
-        static GameData toBattle(Mode mode, int questID, int lv, int helpers = 0, string dataPath = null)
+        // a boss quest card comes in and is tapped: the quest is used up and counted, then the battle scene
+        static GameData toBattle(int questID, int lv, int helpers = 0, string dataPath = null)
         {
             GameData gd = Run.toHome(dataPath);
             setLv(gd.getBraveData(), lv);
@@ -32,10 +30,10 @@ namespace Game.Tests
                 setLv(bd, lv);
                 gd.addBrave(bd);
             }
-            GameMain.setBattleMode(mode, questID);
-            gd.removeQuest(questID);
-            gd.addQuestChallengeNum(questID);
-            GameMain.changeScene(GameMain.Scene.BATTLE);
+            Driver.find("CanvasHome/Quests").GetComponent<QuestCtr>().makeQuest(questID);
+            Driver.frames(40);
+            Assert.True(Driver.click("CanvasHome/Quests/Layer/Base/QuestWindow(Clone)"));
+            Assert.Equal(GameMain.Scene.BATTLE, GameMain.scene);
             Driver.frames(2);
             return gd;
         }
@@ -48,23 +46,6 @@ namespace Game.Tests
             bd.cData.recoverHpPer(100);
         }
 
-        // the driver's paths reach only the first of several clones of one name, so these are
-        // pressed the way a click does
-        static List<GameObject> clones(string parent, string name)
-        {
-            var list = new List<GameObject>();
-            foreach (Transform t in Driver.find(parent).transform)
-            {
-                if (t.gameObject.name == name && t.gameObject.activeSelf) { list.Add(t.gameObject); }
-            }
-            return list;
-        }
-        static void press(GameObject g)
-        {
-            g.GetComponent<Button>().onClick.Invoke();
-            Driver.frames(1);
-        }
-
         /// <summary>
         /// Taps through the battle; when the braves wait for commands, each picks the skill (or the
         /// one pick names) and the first target offered. Ends when the battle is gone.
@@ -75,16 +56,13 @@ namespace Game.Tests
             for (int i = 0; i < 1000 && Driver.find("Battle(Clone)") != null; i++)
             {
                 Driver.click("CanvasHome/Help7(Clone)/button_end");
-                foreach (GameObject face in clones(B2 + "Faces", "FaceIcon(Clone)"))
+                for (int n = 1; Driver.find(B2 + "Faces/FaceIcon(Clone)#" + n) != null; n++)
                 {
-                    if (face == null) { break; } // the battle ended
-                    press(face);
-                    if (Driver.find(B2 + "SkillBar")?.activeSelf != true) { continue; }
-                    GameObject icon = clones(B2 + "SkillBar/Scroll", "SkillIcon(Clone)")[pick()];
-                    press(icon); // shows what it does
-                    press(icon); // picks it
-                    GameObject target = clones(B2 + "Targets", "TargetIcon(Clone)").Find(g => g.GetComponent<Button>().interactable);
-                    if (target != null) { press(target); }
+                    if (!Driver.click(B2 + "Faces/FaceIcon(Clone)#" + n) || Driver.find(B2 + "SkillBar")?.activeSelf != true) { continue; }
+                    string icon = B2 + "SkillBar/Scroll/SkillIcon(Clone)#" + (pick() + 1);
+                    Driver.click(icon); // shows what it does
+                    Driver.click(icon); // picks it
+                    for (int k = 1; Driver.find(B2 + "Targets/TargetIcon(Clone)#" + k) != null && !Driver.click(B2 + "Targets/TargetIcon(Clone)#" + k); k++) { }
                 }
                 Text t = Driver.find(B2 + "TextWindow/Text")?.GetComponent<Text>();
                 if (t != null && !seen.EndsWith(t.text)) { seen += t.text; }
@@ -101,7 +79,7 @@ namespace Game.Tests
         public void demonLordWon()
         {
             string path = Run.newDataPath();
-            GameData gd = toBattle(Mode.MAO, MAO_QUEST, 3000000, 0, path);
+            GameData gd = toBattle(MAO_QUEST, 3000000, 0, path);
             Driver.frames(40);
             Assert.NotNull(Driver.find("CanvasHome/Help7(Clone)"));
             fight(ATTACK);
@@ -125,7 +103,7 @@ namespace Game.Tests
         [Fact]
         public void demonLordLost()
         {
-            GameData gd = toBattle(Mode.MAO, MAO_QUEST, 1);
+            GameData gd = toBattle(MAO_QUEST, 1);
             fight(ATTACK);
 
             Assert.Contains("勇者は敗北した！", seen);
@@ -138,7 +116,7 @@ namespace Game.Tests
         [Fact]
         public void braveEscapes()
         {
-            GameData gd = toBattle(Mode.MAO, MAO_QUEST, 3000000);
+            GameData gd = toBattle(MAO_QUEST, 3000000);
             fight(ESCAPE);
 
             Assert.Contains("勇者は逃げ出した！", seen);
@@ -152,7 +130,7 @@ namespace Game.Tests
         [Fact]
         public void demonLordWonAgain()
         {
-            GameData gd = toBattle(Mode.MAO, MAO_QUEST, 3000000);
+            GameData gd = toBattle(MAO_QUEST, 3000000);
             gd.sd.lastBattle_firstHelp = true; // read when the fade-in ends
             gd.sd.ango[0] = true;
             gd.sd.kill_mao_num = 1;
@@ -170,7 +148,7 @@ namespace Game.Tests
         [Fact]
         public void greatDemonLordWonWithHelpers()
         {
-            GameData gd = toBattle(Mode.DAIMAO, DAIMAO_QUEST, 1000000, 2);
+            GameData gd = toBattle(DAIMAO_QUEST, 1000000, 2);
             fight(ATTACK);
 
             Assert.Contains("歴代勇者が駆けつけた！！", seen);
@@ -185,7 +163,7 @@ namespace Game.Tests
         [Fact]
         public void blueDragonWon()
         {
-            GameData gd = toBattle(Mode.AORYU, AORYU_QUEST, 3000000, 3);
+            GameData gd = toBattle(AORYU_QUEST, 3000000, 3);
             fight(ATTACK);
 
             Assert.Contains("アオリュウがさらに近づいてきた！！", seen);
@@ -200,7 +178,7 @@ namespace Game.Tests
         [Fact]
         public void blueDragonLeaves()
         {
-            GameData gd = toBattle(Mode.AORYU, AORYU_QUEST, 3000000);
+            GameData gd = toBattle(AORYU_QUEST, 3000000);
             fight(GUARD);
 
             Assert.Contains("アオリュウが離れていく！！", seen);
@@ -214,7 +192,7 @@ namespace Game.Tests
         [Fact]
         public void blueDragonWonAtOnce()
         {
-            GameData gd = toBattle(Mode.AORYU, AORYU_QUEST, CharacterData.PARA_VALUE_MAX, 3);
+            GameData gd = toBattle(AORYU_QUEST, CharacterData.PARA_VALUE_MAX, 3);
             fight(ATTACK);
 
             Assert.DoesNotContain("アオリュウが発光しはじめた！", seen);
@@ -227,7 +205,7 @@ namespace Game.Tests
         [Fact]
         public void blueDragonSlotsFull()
         {
-            GameData gd = toBattle(Mode.AORYU, AORYU_QUEST, 4000000, 3);
+            GameData gd = toBattle(AORYU_QUEST, 4000000, 3);
             bool[] slots = Driver.find("Battle(Clone)/Canvas_battle0/Battle (1)").GetComponent<Battle.Battle>().pos_summon_used;
             int picks = 0;
             fight(() =>

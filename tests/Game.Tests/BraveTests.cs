@@ -16,11 +16,6 @@ namespace Game.Tests
         static string text(string path) => Driver.find(path).GetComponent<Text>().text;
         static string homeName => text("CanvasHome/Brave/Para/Name");
 
-        static void menu(string button)
-        {
-            Run.menu(button, 30);
-        }
-
         // the box's slots are clones of one name: the i-th brave's slot is the (i+1)-th
         static string slot(int i) => BOX + "/Sets/Set(Clone)#" + (i + 1);
         static bool shown(string path) => Driver.find(path).activeSelf;
@@ -80,7 +75,7 @@ namespace Game.Tests
             gd.addLv(99);
             gd.sd.home_orb[3] = 4;
             gd.setSindo(500);
-            menu("buttonNewBrave");
+            Run.menu("buttonNewBrave", 30);
             Assert.Equal(GameMain.Scene.NEW, GameMain.scene);
             Assert.False(Driver.find(NEW + "/Card3/Normal").activeInHierarchy);
             Assert.Equal("ﾗｯｷｰﾀｯﾌﾟ発生確率+2%\nｸｴｽﾄの成功率+5%\n洞窟でおにぎりが出る確率+10%\n", text(NEW + "/Card2/Normal/Ability"));
@@ -110,7 +105,7 @@ namespace Game.Tests
         {
             GameData gd = killedMao(1, Enumerable.Repeat(CharacterData.BraveID.BRAVE, braves - 1).ToArray());
             gd.sd.kill_mao = killed;
-            menu("buttonNewBrave");
+            Run.menu("buttonNewBrave", 30);
             Assert.True(Driver.click(NEW + "/Card1/Normal/button_ok1"));
             Assert.Equal(notice, text(NEW + "/InfoWindowOK(Clone)/Text"));
             Assert.Null(Driver.find(NEW + "/InfoWindow(Clone)"));
@@ -121,7 +116,7 @@ namespace Game.Tests
         public void aCancelledNewStartChangesNothing()
         {
             GameData gd = killedMao(2);
-            menu("buttonNewBrave");
+            Run.menu("buttonNewBrave", 30);
             Assert.True(Driver.click(NEW + "/Card3/Normal/button_ok3"));
             Assert.True(Driver.click(NEW + "/InfoWindow(Clone)/button_cancel"));
             Driver.frames(2);
@@ -130,6 +125,7 @@ namespace Game.Tests
             Driver.frames(2);
             Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
             Assert.Equal("勇者", homeName);
+            Assert.Empty(Driver.errors);
         }
 
         [Fact]
@@ -138,7 +134,7 @@ namespace Game.Tests
             GameData gd = killedMao(2, CharacterData.BraveID.BRAVE2, CharacterData.BraveID.PENGUIN);
             gd.sd.brave[1].lv = 77;
             gd.sd.brave[1].cData.setPara(CharacterData.Para.LV, 77);
-            menu("buttonBraveBox");
+            Run.menu("buttonBraveBox", 30);
             Assert.Equal(GameMain.Scene.BOX, GameMain.scene);
             Assert.Equal(GameData.BRAVE_BOX_MAX + 1, Driver.find(BOX + "/Sets").transform.childCount);
             Assert.True(shown(slot(0) + "/Normal/Active"));
@@ -174,7 +170,7 @@ namespace Game.Tests
         public void inTheBoxTheActiveBraveHasNoButtonsAndPagesOnlyItsOwnPages()
         {
             killedMao(2, CharacterData.BraveID.BRAVE2);
-            menu("buttonBraveBox");
+            Run.menu("buttonBraveBox", 30);
             clickSlot(0);
             Assert.False(shown(BOX + "/button_bravechange"));
             Assert.False(shown(BOX + "/button_bravedel"));
@@ -195,7 +191,7 @@ namespace Game.Tests
         {
             GameData gd = killedMao(2, CharacterData.BraveID.BRAVE2);
             gd.sd.kill_mao = false;
-            menu("buttonBraveBox");
+            Run.menu("buttonBraveBox", 30);
             clickSlot(1);
             Assert.True(Driver.click(BOX + "/button_bravechange"));
             Assert.True(Driver.click(BOX + "/InfoWindow(Clone)/button_ok"));
@@ -209,7 +205,7 @@ namespace Game.Tests
         {
             GameData gd = killedMao(2, CharacterData.BraveID.BRAVE2, CharacterData.BraveID.PENGUIN);
             gd.sd.braveActiveIndex = 2;
-            menu("buttonBraveBox");
+            Run.menu("buttonBraveBox", 30);
             clickSlot(0);
             Assert.True(Driver.click(BOX + "/button_bravedel"));
             Assert.True(Driver.click(BOX + "/InfoWindow(Clone)/button_ok"));
@@ -218,6 +214,7 @@ namespace Game.Tests
             Assert.Equal(CharacterData.BraveID.PENGUIN, gd.getBraveData().getBraveID());
             Assert.True(shown(slot(1) + "/Normal/Active"));
             Assert.Equal("ﾍﾟﾝｷﾞﾝ勇者", text(slot(1) + "/Normal/Name"));
+            Assert.Empty(Driver.errors);
         }
     }
 }

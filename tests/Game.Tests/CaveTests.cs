@@ -256,7 +256,8 @@ namespace Game.Tests
             }
             var types = ids.SelectMany(id => Enumerable.Range(0, 4).Select(k => m.get(id, MiniDungeonMonsterDataLib.Para.SKILL1 + k)))
                 .Where(k => k > 0).Select(k => s.get(k, MiniDungeonSkillDataLib.Para.TYPE));
-            Assert.Subset(types.ToHashSet(), Enumerable.Range(1, 15).Concat(Enumerable.Range(30, 6)).ToHashSet());
+            // the cave reads skill types 1-15 and 30-35: each is some monster's, and no other
+            Assert.Equal(Enumerable.Range(1, 15).Concat(Enumerable.Range(30, 6)), types.Distinct().OrderBy(k => k));
         }
     }
 }

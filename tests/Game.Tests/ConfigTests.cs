@@ -50,6 +50,8 @@ namespace Game.Tests
             Driver.find(CONFIG + "/changeSe").GetComponent<Slider>().value = 0.5f;
             Assert.True(Driver.click(CONFIG + "/click_lite"));
             Assert.Equal(30, Application.targetFrameRate);
+            Assert.True(Driver.click(CONFIG + "/button_aoryu"));
+            Assert.Equal("http://games.example/m/index.html", Driver.openedUrl);
             Assert.True(Driver.click(CONFIG + "/backButton"));
             Driver.frames(2);
             Assert.Null(Driver.find(CONFIG));
@@ -71,54 +73,45 @@ namespace Game.Tests
             Assert.False(SaveData.english);
         }
 
+        // every row opens its own page with its title; the new brave's two pages are paged through
         [Fact]
-        public void aHelpPageOpensFromTheListPagesAndCloses()
+        public void everyRowOfTheHelpListOpensItsPageWhichPagesAndCloses()
         {
             openHelp();
-            Assert.Equal("新しい勇者", text(line(13) + "/Text"));
-            Assert.True(Driver.click(line(13)));
-            Driver.frames(1);
-            const string PAGE = LIST + "/Help13(Clone)";
-            Assert.False(Driver.find(LIST + "/Body").activeSelf);
-            Assert.Equal("新しい勇者", text(PAGE + "/Title"));
-            Assert.Equal("1/2", text(PAGE + "/Page"));
-            Assert.StartsWith("魔王を倒した勇者は", text(PAGE + "/Page1"));
-            Assert.True(Driver.click(PAGE + "/button_next"));
-            Assert.Equal("2/2", text(PAGE + "/Page"));
-            Assert.True(Driver.find(PAGE + "/Page2").activeSelf);
-            Assert.False(Driver.find(PAGE + "/Page1").activeSelf);
-            Assert.True(Driver.click(PAGE + "/button_next"));
-            Assert.Equal("2/2", text(PAGE + "/Page"));
-            Assert.True(Driver.click(PAGE + "/button_back"));
-            Assert.Equal("1/2", text(PAGE + "/Page"));
-            Assert.True(Driver.click(PAGE + "/button_end"));
-            Driver.frames(2);
-            Assert.Null(Driver.find(PAGE));
-            Assert.True(Driver.find(LIST + "/Body").activeSelf);
+            Help.DataLib lib = new Help.DataLib();
+            int rows = lib.data.GetLength(0);
+            for (int n = 1; n <= rows; n++)
+            {
+                string page = LIST + "/Help" + lib.data[n - 1, 0] + "(Clone)";
+                Assert.Equal(lib.data[n - 1, 1], text(line(n) + "/Text"));
+                Assert.True(Driver.click(line(n)));
+                Driver.frames(1);
+                Assert.False(Driver.find(LIST + "/Body").activeSelf);
+                Assert.Equal(lib.data[n - 1, 1], text(page + "/Title"));
+                if (n == 13)
+                {
+                    Assert.Equal("1/2", text(page + "/Page"));
+                    Assert.StartsWith("魔王を倒した勇者は", text(page + "/Page1"));
+                    Assert.True(Driver.click(page + "/button_next"));
+                    Assert.Equal("2/2", text(page + "/Page"));
+                    Assert.True(Driver.find(page + "/Page2").activeSelf);
+                    Assert.False(Driver.find(page + "/Page1").activeSelf);
+                    Assert.True(Driver.click(page + "/button_next"));
+                    Assert.Equal("2/2", text(page + "/Page"));
+                    Assert.True(Driver.click(page + "/button_back"));
+                    Assert.Equal("1/2", text(page + "/Page"));
+                }
+                Assert.True(Driver.click(page + "/button_end"));
+                Driver.frames(2);
+                Assert.Null(Driver.find(page));
+                Assert.True(Driver.find(LIST + "/Body").activeSelf);
+            }
+            Assert.Null(Driver.find(line(rows + 1)));
             Assert.True(Driver.click(LIST + "/Body/button_end"));
             Driver.frames(2);
             Assert.Null(Driver.find(LIST));
             Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
             Assert.Empty(Driver.errors);
-        }
-
-        [Fact]
-        public void everyRowOfTheHelpTableOpensItsPageWithItsTitle()
-        {
-            openHelp();
-            Help.DataLib lib = new Help.DataLib();
-            for (int n = 1; n <= lib.data.GetLength(0); n++)
-            {
-                int id = int.Parse(lib.data[n - 1, 0]);
-                Assert.Equal(lib.data[n - 1, 1], text(line(n) + "/Text"));
-                Assert.True(Driver.click(line(n)));
-                Driver.frames(1);
-                Assert.Empty(Driver.errors);
-                Assert.Equal(lib.data[n - 1, 1], text(LIST + "/Help" + id + "(Clone)/Title"));
-                Assert.True(Driver.click(LIST + "/Help" + id + "(Clone)/button_end"));
-                Driver.frames(2);
-            }
-            Assert.Null(Driver.find(line(lib.data.GetLength(0) + 1)));
         }
     }
 }

@@ -13,30 +13,21 @@ namespace Game.Tests
         static GameData gd => GameObject.Find("GameData").GetComponent<GameData>();
         static int shownLv => Run.shownNum("CanvasHome/Brave/Para/Lv");
         static string text(string path) => Driver.find(path).GetComponent<Text>().text;
-        static int tap => GameObject.Find("GameCtr").GetComponent<GameMain>().calcBaseLv();
 
         [Fact]
-        public void tapsRaiseTheLevelAndLevel200UnlocksTheTower()
+        public void tapsRaiseTheLevel()
         {
             Run.toHome();
             Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
+            // a new player's plain tap is +1
             for (int i = 0; i < 3; i++) Assert.True(Driver.click("CanvasHome/Brave/Hero"));
             Driver.frames(1);
-            Assert.Equal(1 + 3 * tap, gd.getLv());
-            Assert.Equal(1 + 3 * tap, shownLv);
+            Assert.Equal(4, gd.getLv());
+            Assert.Equal(4, shownLv);
             Assert.Contains("lvup1", Driver.played);
             Assert.NotNull(Driver.find("CanvasHome/Brave/levelup_1(Clone)"));
             Assert.Null(Driver.find("CanvasHome/InfoWindowOK(Clone)"));
-
-            gd.addLv(200 - tap - gd.getLv());
-            Driver.click("CanvasHome/Brave/Hero");
-            Driver.frames(1);
-            Assert.Equal(200, gd.getLv());
-            Assert.True(gd.isUnlockFunction(SaveData.UnlockFunction.MINIGAME1));
-            Assert.Equal("ミニゲーム「戦士の塔」が遊べるようになった！\n", text("CanvasHome/InfoWindowOK(Clone)/Text"));
-            Assert.True(Driver.click("CanvasHome/InfoWindowOK(Clone)/button_ok"));
             Driver.frames(90);
-            Assert.Null(Driver.find("CanvasHome/InfoWindowOK(Clone)"));
             Assert.Null(Driver.find("CanvasHome/Brave/levelup_1(Clone)"));
             Assert.Empty(Driver.errors);
         }
@@ -50,22 +41,28 @@ namespace Game.Tests
             Assert.Equal("ミニゲーム「戦士の塔」が遊べるようになった！\nミニゲーム「洞窟」が遊べるようになった！\nタップで幸運の女神が現れるようになった！\n"
                 + "タップで神様が現れるようになった！\n「ランキング」に参加できるようになった！\n", text("CanvasHome/InfoWindowOK(Clone)/Text"));
             Assert.Single(Driver.find("CanvasHome").GetComponentsInChildren<InfoWindow>());
+            Assert.True(gd.isUnlockFunction(SaveData.UnlockFunction.MINIGAME1));
             Assert.True(gd.sd.tap_lucky_unlock[0] && gd.sd.tap_lucky_unlock[1]);
             Assert.False(gd.isUnlockFunction(SaveData.UnlockFunction.MINIGAME3));
             Assert.False(gd.sd.specialtime_unlock[0]);
+            Assert.True(Driver.click("CanvasHome/InfoWindowOK(Clone)/button_ok"));
+            Driver.frames(90);
+            Assert.Null(Driver.find("CanvasHome/InfoWindowOK(Clone)"));
+            Assert.Empty(Driver.errors);
         }
 
         [Fact]
         public void theHeroImageStepsAtLevel5000()
         {
             Run.toHome();
-            gd.addLv(4999 - tap - gd.getLv());
+            gd.addLv(4997); // to 4998; a plain tap is +1
             Driver.click("CanvasHome/Brave/Hero");
             Assert.Equal(0, gd.getBraveData().braveImgStep);
             Driver.click("CanvasHome/Brave/Hero");
             Assert.Equal(1, gd.getBraveData().braveImgStep);
             Assert.Equal("brave1_2", Driver.find("CanvasHome/Brave/Hero").GetComponent<Image>().sprite.name);
             Assert.Contains("brave_imgChange", Driver.played);
+            Assert.Empty(Driver.errors);
         }
 
         [Theory]
@@ -83,10 +80,11 @@ namespace Game.Tests
             Assert.Equal((int)(c.getHpMax() * percent / 100f), c.getHp());
             Assert.True(gd.sd.braveHpTime > DateTime.Now.AddSeconds(-5));
             Assert.Equal(percent / 100f, Driver.find("CanvasHome/Brave/Para/HpGauge").transform.localScale.x, 2);
+            Assert.Empty(Driver.errors);
         }
 
         [Fact]
-        public void theMenuOpensAndClosesAndALockedGameStaysShut()
+        public void theMenuOpensAndClosesAndALockedGameOrADeadHeroStaysOut()
         {
             Run.toHome();
             Assert.False(Driver.find("CanvasHome/MenuBar").activeSelf);
@@ -99,6 +97,12 @@ namespace Game.Tests
 
             Assert.True(Driver.click("CanvasHome/MenuBar/Menu/buttonTower"));
             Driver.frames(5);
+            Assert.Equal(GameMain.Scene.MENU, GameMain.scene);
+            gd.unlockFunction(SaveData.UnlockFunction.MINIGAME1);
+            gd.getBraveData().cData.damage(gd.getBraveData().cData.getHpMax());
+            Assert.True(Driver.click("CanvasHome/MenuBar/Menu/buttonTower"));
+            Driver.frames(5);
+            Assert.Equal("勇者はHPが0で倒れている…。", text("CanvasHome/InfoWindowOK(Clone)/Text"));
             Assert.Equal(GameMain.Scene.MENU, GameMain.scene);
 
             Assert.True(Driver.click("CanvasHome/MenuBar/Menu/tapEnd"));

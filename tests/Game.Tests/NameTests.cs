@@ -50,17 +50,10 @@ namespace Game.Tests
 
         static GameData gd => GameObject.Find("GameData").GetComponent<GameData>();
 
-        // the game as it starts in a new process: GameMain's scene is static, and it carries over
-        public static string start(string path = null)
-        {
-            GameMain.scene = GameMain.nextScene = GameMain.Scene.NONE;
-            return Run.start(path);
-        }
-
-        // a new player's start through the name entry and the first help, on the home screen
+        // Run.toHome under a name of one's own, for the server to keep
         public static GameData enter(string name)
         {
-            start();
+            Run.start();
             Driver.frames(3);
             Driver.type(NE + "InputField", name);
             Assert.True(Driver.click(NE + "OK"));
@@ -74,7 +67,7 @@ namespace Game.Tests
         public void newPlayerIsRegisteredAndLogsInAgainWithoutAsking()
         {
             using var net = new LocalServer();
-            string path = start();
+            string path = Run.start();
             Driver.frames(3);
             Assert.Contains("ランキングに使う名前を入力してください", Driver.screen());
             Driver.type(NE + "InputField", " Alice ");
@@ -91,7 +84,7 @@ namespace Game.Tests
             string code = u.code;
             Driver.quit();
 
-            start(path);
+            Run.start(path);
             Driver.frames(10);
             Assert.Null(Driver.find("CanvasHome/NameEntry(Clone)"));
             Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
@@ -105,7 +98,7 @@ namespace Game.Tests
         [Fact]
         public void withoutServerTheStartGoesOnAndTheNameIsRegisteredLater()
         {
-            string path = start();
+            string path = Run.start();
             Driver.frames(3);
             Driver.type(NE + "InputField", "   ");
             Driver.click(NE + "OK");
@@ -122,12 +115,13 @@ namespace Game.Tests
             Driver.quit();
 
             using var net = new LocalServer();
-            start(path);
+            Run.start(path);
             Driver.frames(10);
             Assert.Null(Driver.find("CanvasHome/NameEntry(Clone)"));
             Server.User u = Assert.Single(net.data.users);
             Assert.Equal("Bob", u.name);
             Assert.Equal(u.userid, gd.sd.userID);
+            Assert.Empty(Driver.errors);
         }
     }
 }

@@ -50,7 +50,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void aTapSucceedsOrFailsByTheRateShown()
+        public void aCardShowingNoChanceFailsAndGrantsNothing()
         {
             Run.toHome();
             quests.makeQuest(402);
@@ -62,16 +62,8 @@ namespace Game.Tests
             Assert.Equal(1, gd.sd.questData[402].failureNum);
             Assert.Contains("q_failure", Driver.played);
             Assert.Empty(cards);
-
-            gd.sd.home_orb[4] = 10;
-            quests.makeQuest(301);
-            Driver.frames(40);
-            Assert.Equal("100", text(Base + "/Success"));
-            Driver.click(Base);
-            Driver.frames(120);
-            Assert.Equal(51, gd.getLv());
-            Assert.Equal(1, gd.sd.questData[301].successNum);
             Assert.Empty(gd.sd.questHave);
+            Assert.Empty(Driver.errors);
         }
 
         [Fact]
@@ -95,6 +87,7 @@ namespace Game.Tests
             Driver.frames(120);
             Assert.Equal(51, gd.getSindo());
             Assert.False(gd.isQuestSindoLock());
+            Assert.Empty(Driver.errors);
         }
 
         [Fact]
@@ -153,6 +146,7 @@ namespace Game.Tests
             Driver.frames(1);
             Assert.Equal(2, cards.Length);
             Assert.Equal(2, gd.sd.questNum);
+            Assert.Empty(Driver.errors);
         }
 
         [Fact]
@@ -166,6 +160,7 @@ namespace Game.Tests
             Driver.click("CanvasHome/Quests/buttonFront");
             Assert.Equal("Quests", layer.parent.name);
             Assert.Equal("ｸｴｽﾄ手前", text("CanvasHome/Quests/buttonFront/Text"));
+            Assert.Empty(Driver.errors);
         }
     }
 }

@@ -74,7 +74,7 @@ namespace Game.Tests
             Assert.Empty(Driver.errors);
             Driver.quit();
 
-            NameTests.start(alice);
+            Run.start(alice);
             Driver.frames(10);
             gold = gd.getGold();
             open(120);
@@ -102,7 +102,6 @@ namespace Game.Tests
             using var net = new LocalServer(seed);
             NameTests.enter("Alice");
             int gold = gd.getGold();
-            int tap = GameObject.Find("GameCtr").GetComponent<GameMain>().calcBaseLv();
             open(201);
 
             Assert.Equal("19位", text("Rank"));
@@ -116,8 +115,10 @@ namespace Game.Tests
             string s = Driver.screen();
             Assert.Contains("[参加者10到達!]\\nﾀｯﾌﾟで上がるLv+1\\n[参加者30到達!]\\nｸｴｽﾄで獲得できるLv量+10%\\n[参加者50到達!]", s);
             Assert.DoesNotContain("参加者100", s);
-            Assert.Equal(tap + 2, GameObject.Find("GameCtr").GetComponent<GameMain>().calcBaseLv());
             close();
+            // a plain tap: 1 and the two tap merits
+            Assert.True(Driver.click("CanvasHome/Brave/Hero"));
+            Assert.Equal(204, gd.getLv());
             Assert.Empty(Driver.errors);
         }
 
@@ -139,7 +140,7 @@ namespace Game.Tests
             }
             Driver.quit();
 
-            NameTests.start(Application.persistentDataPath);
+            Run.start(Application.persistentDataPath);
             Driver.frames(10);
             gd.sd.rankData.rankData[0].limit_lastday = "20000101";
             int before = gd.getGold();

@@ -13,7 +13,6 @@ namespace Game.Tests
         static GameData gd => GameObject.Find("GameData").GetComponent<GameData>();
         static QuestWindow[] cards => Driver.find("CanvasHome").GetComponentsInChildren<QuestWindow>();
         static string text(string path) => Driver.find(path).GetComponent<Text>().text;
-        static int tap => GameObject.Find("GameCtr").GetComponent<GameMain>().calcBaseLv();
 
         [Fact]
         public void aRestartFindsTheSameLevelGoldProgressAndQuests()
@@ -58,6 +57,7 @@ namespace Game.Tests
             Assert.Equal(20, cards.Length);
             Assert.Equal(20, gd.sd.questNum);
             Assert.True(gd.sd.questTime > DateTime.Now.AddMinutes(-1));
+            Assert.Empty(Driver.errors);
         }
 
         [Fact]
@@ -67,9 +67,10 @@ namespace Game.Tests
             Run.toHome(path);
             Driver.click("CanvasHome/Brave/Hero");
             Driver.pause(true);
+            Assert.Empty(Driver.errors);
 
             Run.toHome(path);
-            Assert.Equal(1 + tap, gd.getLv());
+            Assert.Equal(2, gd.getLv()); // a new player's tap is +1
         }
     }
 }

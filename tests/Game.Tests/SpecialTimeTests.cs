@@ -12,7 +12,6 @@ namespace Game.Tests
     public class SpecialTimeTests
     {
         const string ST = "CanvasHome/SpecialTime";
-        static GameMain gm => GameObject.Find("GameCtr").GetComponent<GameMain>();
         static string text(string path) => Driver.find(path).GetComponent<Text>().text;
 
         static GameData home(int kind, int startMinutes)
@@ -41,7 +40,7 @@ namespace Game.Tests
 
             int lv = gd.getLv();
             Assert.True(Driver.click("CanvasHome/Brave/Hero"));
-            Assert.Equal(lv + gm.calcLvLucky(), gd.getLv());
+            Assert.Equal(lv + 20, gd.getLv()); // 20 plain taps of 1
             Assert.Contains("lvup2", Driver.played);
             Driver.frames(30 * 60 + 10);
             Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
@@ -71,6 +70,7 @@ namespace Game.Tests
                 Assert.InRange(t.start, DateTime.Now.AddMinutes(-1), DateTime.Today.AddDays(1));
                 Assert.Equal(t.start.AddMinutes(60), t.end);
             }
+            Assert.Empty(Driver.errors);
         }
 
         [Fact]
@@ -89,8 +89,9 @@ namespace Game.Tests
             Assert.True(Driver.find(ST + "/Time").activeSelf);
             int lv = gd.getLv();
             Assert.True(Driver.click("CanvasHome/Brave/Hero"));
-            Assert.Equal(lv + gm.calcLvGod(), gd.getLv());
+            Assert.Equal(lv + 100, gd.getLv()); // 100 plain taps of 1
             Assert.Contains("lvup3", Driver.played);
+            Assert.Empty(Driver.errors);
         }
 
         [Fact]

@@ -102,7 +102,6 @@ namespace Game.Tests
             Assert.True(gd.sd.unlock_story[3]);
             Driver.frames(20);
             Assert.True(Driver.find("CanvasHome/buttonStory/New").activeSelf);
-            gd.save();
             Driver.quit();
 
             Run.toHome(path);
@@ -111,6 +110,7 @@ namespace Game.Tests
             Driver.click("CanvasHome/buttonStory");
             Driver.frames(20);
             Assert.False(Driver.find("CanvasHome/buttonStory/New").activeSelf);
+            Assert.Empty(Driver.errors);
         }
     }
 }

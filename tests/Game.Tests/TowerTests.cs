@@ -22,10 +22,7 @@ namespace Game.Tests
         // the brave at a level, full HP; every floor holds monster id with a fixed tactic pattern, no boxes
         static MiniBattleSaveData setUp(int lv, int id, params Te[] te)
         {
-            gd.addLv(lv - gd.getLv());
-            CharacterData c = gd.getBraveData().cData;
-            c.enableLvToPara();
-            c.setPara(CharacterData.Para.HP, c.getHpMax());
+            Run.braveAt(lv);
             gd.unlockFunction(SaveData.UnlockFunction.MINIGAME1);
             var d = new MiniBattleSaveData();
             for (int i = 0; i < d.monsterF.Length; i++) d.monsterF[i] = id;
