@@ -217,7 +217,7 @@ public class MyWork : MonoBehaviour {
     /// </summary>
     public string getSetAngoKey()
     {
-        return "TapBraveSecurityUserCacheKey0001";
+        return "SecurityUserCacheKeyForThisGame1";
     }
 
     /// <summary>
@@ -225,7 +225,7 @@ public class MyWork : MonoBehaviour {
     /// </summary>
     public string getSetAngoIV()
     {
-        return "TapBraveCacheIV1";
+        return "SecurityUserIV01";
     }
 
     /// <summary>
