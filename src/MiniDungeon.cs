@@ -3830,6 +3830,7 @@ public class MiniDungeon : MonoBehaviour
 				}
 				s.bgm ("sound/bgm/fan_miniclear");
 				gd.sd.minid_clear = true;
+				gd.sd.ango[5] = true;
 				gd.sd.daimao_miniDungeon = true;
 				gd.sd.minid_clearNum ++;
 			} else if (floor == 50) {

@@ -716,6 +716,7 @@ public partial class QuestCtr : MonoBehaviour {
                 }
             }
             gd.upQuestTime();
+            upNextTime();
         }
     }
     //前回から残ってるクエストを作る

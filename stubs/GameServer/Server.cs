@@ -152,6 +152,7 @@ namespace GameServer
                     e = new Entry { userid = user.userid, baseScore = num(f, "score") };
                     list.Add(e);
                 }
+                if (e.seq == 0 || e.score != num(f, "score")) e.seq = ++data.seq;
                 e.score = num(f, "score");
                 e.chara = num(f, "chara");
                 e.mao = num(f, "mao");
@@ -159,7 +160,6 @@ namespace GameServer
                 e.aoryu = num(f, "aoryu");
                 e.upNum++;
                 e.upDay = today;
-                e.seq = ++data.seq;
                 sort(list);
                 return ok("rank", list.IndexOf(e) + 1, "num", list.Count);
             }

@@ -134,6 +134,7 @@ namespace Game.Tests
             GameData gd = killedMao(2, CharacterData.BraveID.BRAVE2, CharacterData.BraveID.PENGUIN);
             gd.sd.brave[1].lv = 77;
             gd.sd.brave[1].cData.setPara(CharacterData.Para.LV, 77);
+            Assert.Contains("<maobar_brave1>", Driver.screen());
             Run.menu("buttonBraveBox", 30);
             Assert.Equal(GameMain.Scene.BOX, GameMain.scene);
             Assert.Equal(GameData.BRAVE_BOX_MAX + 1, Driver.find(BOX + "/Sets").transform.childCount);
@@ -163,6 +164,7 @@ namespace Game.Tests
             Driver.frames(3);
             Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
             Assert.Equal("女勇者", homeName);
+            Assert.Contains("<maobar_brave2>", Driver.screen());
             Assert.Empty(Driver.errors);
         }
 

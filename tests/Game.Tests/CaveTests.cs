@@ -120,6 +120,18 @@ namespace Game.Tests
                 Assert.Equal("B" + (f + 1) + "F", text("Floor/Text"));
             }
             Assert.Equal(3, gd.sd.minid_f);
+
+            // the stairs of B100F clear the cave and give its password
+            Assert.True(Driver.click(MD + "Move/button_end"));
+            Driver.frames(30);
+            map.floor = 100;
+            enter(help: false);
+            walkTo(tiles(map.map_object, 4).First());
+            Driver.frames(60);
+            Assert.True(Driver.click(MD + "EventButtons/button_eventSys0"));
+            for (int i = 0; i < 2; i++) { Driver.tap(100, 100); Driver.frames(90); }
+            Assert.Equal("猛者の洞窟を制覇した！！\n暗号を入手！\n「レベケイブ」\n", text("TextWindow/Text"));
+            Assert.True(gd.sd.ango[5]);
             Assert.Empty(Driver.errors);
         }
 

@@ -43,7 +43,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void twoPlayersSeeEachOtherRankedByLevelAndTheRewardIsPaidOnceADay()
+        public void twoPlayersAtOneLevelAreRankedByWhoReachedItFirstAndTheRewardIsPaidOnceADay()
         {
             using var net = new LocalServer();
             NameTests.enter("Alice");
@@ -60,15 +60,15 @@ namespace Game.Tests
             Driver.quit();
 
             NameTests.enter("Bob");
-            open(150);
+            open(120);
             Assert.Equal("2", text("EntryNum"));
-            Assert.Equal("Lv150", text("Score"));
-            Assert.Equal("1位", text("Rank"));
-            line("Top/Line1", "1", "Bob", "Lv150");
-            line("Top/Line2", "2", "Alice", "Lv120");
-            line("My/Line2", "2", "Alice", "Lv120");
+            Assert.Equal("Lv120", text("Score"));
+            Assert.Equal("2位", text("Rank"));
+            line("Top/Line1", "1", "Alice", "Lv120");
+            line("Top/Line2", "2", "Bob", "Lv120");
+            line("My/Line1", "1", "Alice", "Lv120");
             Assert.Equal("-----", text("Top/Line3/Text_name"));
-            Assert.True(Driver.click(RW + "Top/Line2"));
+            Assert.True(Driver.click(RW + "Top/Line1"));
             Assert.Contains("魔王討伐回数:2", Driver.screen());
             close();
             Assert.Empty(Driver.errors);
@@ -77,10 +77,11 @@ namespace Game.Tests
             Run.start(alice);
             Driver.frames(10);
             gold = gd.getGold();
+            // the unchanged level is sent again and keeps its place
             open(120);
-            Assert.Equal("2位", text("Rank"));
-            line("Top/Line1", "1", "Bob", "Lv150");
-            line("My/Line2", "2", "Alice", "Lv120");
+            Assert.Equal("1位", text("Rank"));
+            line("Top/Line1", "1", "Alice", "Lv120");
+            line("Top/Line2", "2", "Bob", "Lv120");
             Assert.DoesNotContain("ｺﾞｰﾙﾄﾞ獲得", Driver.screen());
             Assert.Equal(gold, gd.getGold());
             close();

@@ -45,6 +45,12 @@ namespace Game.Tests
         {
             string path = Run.newDataPath();
             Run.toHome(path);
+            gd.sd.questTime = DateTime.Now.AddSeconds(-3 * gd.getQuestSecond() - 30);
+            Driver.quit();
+
+            Run.toHome(path);
+            Driver.frames(2);
+            Assert.Equal(3, gd.sd.questNum);
             CharacterData c = gd.getBraveData().cData;
             c.damage(c.getHpMax());
             gd.sd.braveHpTime = DateTime.Now.AddMinutes(-30);
