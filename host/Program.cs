@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Does the engine's part: loads the Main layout, runs the frame loop and reads typed commands:
-/// frames N, click PATH, tap X Y, type PATH TEXT, screen, quit.
+/// frames N, click PATH, tap X Y, type PATH TEXT, slide PATH VALUE, screen, quit; prints each web page the game opens.
 /// </summary>
 public static class Program
 {
@@ -24,9 +24,18 @@ public static class Program
                     break;
                 case "tap": Driver.tap(float.Parse(p[1]), float.Parse(p[2])); break;
                 case "type": Driver.type(p[1], p.Length > 2 ? p[2] : string.Empty); break;
+                case "slide":
+                    if (!Driver.slide(p[1], float.Parse(p[2]))) { Console.WriteLine("no slider there"); }
+                    break;
                 case "screen": Console.Write(Driver.screen()); break;
                 case "quit": Driver.quit(); return 0;
-                default: Console.WriteLine("commands: frames N, click PATH, tap X Y, type PATH TEXT, screen, quit"); break;
+                default: Console.WriteLine("commands: frames N, click PATH, tap X Y, type PATH TEXT, slide PATH VALUE, screen, quit"); break;
+            }
+            // a web page the game opened
+            if (Driver.openedUrl != null)
+            {
+                Console.WriteLine("opened " + Driver.openedUrl);
+                Driver.openedUrl = null;
             }
         }
         Driver.quit();

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the driver that plays the engine's part for the host and the tests
-// (load Main, run frames, click, tap, type, print the screen, quit). Paths are object names from a scene root joined by '/'.
+// (load Main, run frames, click, tap, type, slide, print the screen, quit). Paths are object names from a scene root joined by '/'.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,6 +79,18 @@ namespace UnityEngine
 			return true;
 		}
 
+		// moves the Slider at path to value (0 to 1) as a drag does (its onValueChanged runs), then runs one frame
+		public static bool slide(string path, float value)
+		{
+			World.startPending();
+			GameObject g = find(path);
+			Slider s = g != null && g.activeInHierarchy ? g.GetComponent<Slider>() : null;
+			if (s == null) return false;
+			s.value = value;
+			World.frame();
+			return true;
+		}
+
 		public static void pause(bool paused) => World.sendAll("OnApplicationPause", new[] { typeof(bool) }, new object[] { paused });
 
 		// OnApplicationQuit to all, then the world is cleared
@@ -107,7 +119,7 @@ namespace UnityEngine
 			return g;
 		}
 
-		// the active objects as a tree: name, a Text's contents, an Image's sprite, an InputField's text, a button's click path
+		// the active objects as a tree: name, a Text's contents, an Image's sprite, an InputField's text, a Slider's value, a button's click path
 		public static string screen()
 		{
 			var sb = new StringBuilder();
@@ -124,6 +136,8 @@ namespace UnityEngine
 			if (im != null && im.enabled && im.sprite != null) sb.Append(" <").Append(im.sprite.name).Append('>');
 			InputField f = g.GetComponent<InputField>();
 			if (f != null) sb.Append(" [input: ").Append(f.text).Append(']');
+			Slider sl = g.GetComponent<Slider>();
+			if (sl != null) sb.Append(" [slider: ").Append(sl.value).Append(']');
 			Button b = g.GetComponent<Button>();
 			if (b != null) sb.Append(clickable(b) ? " [button: " : " [button off: ").Append(path).Append(']');
 			sb.Append('\n');

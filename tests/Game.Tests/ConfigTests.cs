@@ -46,8 +46,8 @@ namespace Game.Tests
             Assert.Equal("Config", text(CONFIG + "/Title"));
             Assert.Equal("Lite mode", text(CONFIG + "/click_lite/Text"));
             Assert.StartsWith("?????    " + SaveData.angoEn[1] + "    ", text(CONFIG + "/Pass"));
-            Driver.find(CONFIG + "/changeBgm").GetComponent<Slider>().value = 0.25f;
-            Driver.find(CONFIG + "/changeSe").GetComponent<Slider>().value = 0.5f;
+            Assert.True(Driver.slide(CONFIG + "/changeBgm", 0.25f));
+            Assert.True(Driver.slide(CONFIG + "/changeSe", 0.5f));
             Assert.True(Driver.click(CONFIG + "/click_lite"));
             Assert.Equal(30, Application.targetFrameRate);
             Assert.True(Driver.click(CONFIG + "/button_aoryu"));
@@ -56,6 +56,8 @@ namespace Game.Tests
             Driver.frames(2);
             Assert.Null(Driver.find(CONFIG));
             Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
+            Assert.Equal((0.25f, 0.5f), (gd.sd.volumeBgm, gd.sd.volumeSe));
+            Assert.Equal(new[] { 0.25f, 0.5f }, gd.s.gameObject.GetComponents<AudioSource>().Select(a => a.volume));
             Assert.Empty(Driver.errors);
 
             Run.toHome(data);
