@@ -1,9 +1,10 @@
 // Stand-in for the Unity engine: the driver that plays the engine's part for the host and the tests
-// (load Main, run frames, click, tap, type, slide, print the screen, quit). Paths are object names from a scene root joined by '/'.
+// (load Main, run frames, click, tap, drag, type, slide, print the screen, quit). Paths are object names from a scene root joined by '/'.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace UnityEngine
@@ -60,6 +61,30 @@ namespace UnityEngine
 			Input.mousePosition = new Vector3(x, y, 0);
 			Input.down = true;
 			World.frame();
+		}
+
+		// a finger on the object at path: pressed a little off its centre (pointer down), moved to screen pixel (x, y) over
+		// 10 frames (drag each frame), then lifted (end drag, pointer up), and one more frame runs; no click follows a drag
+		public static bool drag(string path, float x, float y)
+		{
+			World.startPending();
+			GameObject g = find(path);
+			EventTrigger t = g != null && g.activeInHierarchy ? g.GetComponent<EventTrigger>() : null;
+			if (t == null) return false;
+			// world (0, 0) is the screen's centre
+			Vector3 from = g.transform.position + new Vector3(Screen.width / 2f + 10, Screen.height / 2f + 10, 0), to = new Vector3(x, y, 0);
+			Input.mousePosition = from;
+			t.send(EventTriggerType.PointerDown);
+			for (int i = 1; i <= 10; i++)
+			{
+				Input.mousePosition = from + (to - from) * (i / 10f);
+				t.send(EventTriggerType.Drag);
+				World.frame();
+			}
+			t.send(EventTriggerType.EndDrag);
+			t.send(EventTriggerType.PointerUp);
+			World.frame();
+			return true;
 		}
 
 		// a key held and pressed for the next frame, which runs

@@ -90,5 +90,6 @@ namespace UnityEngine
 		public bool isPlaying => playOnAwake;
 	}
 
-	public class Collider2D : Behaviour { }
+	// its object's RectTransform rectangle; two trigger colliders that overlap get OnTriggerStay2D each frame (World.triggers)
+	public class Collider2D : Behaviour { public bool isTrigger; }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.UI (Graphic, Text, Image, Button, InputField, Slider, Canvas...) and UnityEvent, as value holders.
+// Stand-in for the Unity engine: UnityEngine.UI (Graphic, Text, Image, Button, InputField, Slider, Canvas...), EventTrigger and UnityEvent, as value holders.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -152,4 +152,31 @@ namespace UnityEngine.UI
 	}
 
 	public class GraphicRaycaster : MonoBehaviour { }
+}
+
+namespace UnityEngine.EventSystems
+{
+	public enum EventTriggerType { PointerDown, PointerUp, Drag, EndDrag }
+
+	// the pointer events a layout wires to handlers ("triggers": [{"eventID": "Drag", "callback": [calls]}]); Driver.drag sends them
+	public class EventTrigger : MonoBehaviour
+	{
+		[Serializable] public class TriggerEvent : UnityEvent { }
+		[Serializable]
+		public class Entry
+		{
+			public EventTriggerType eventID;
+			public TriggerEvent callback = new TriggerEvent();
+		}
+		public List<Entry> triggers = new List<Entry>();
+
+		internal void send(EventTriggerType id)
+		{
+			foreach (Entry e in triggers.ToArray())
+				if (e.eventID == id)
+				{
+					try { e.callback.Invoke(); } catch (Exception x) { Debug.LogException(x); }
+				}
+		}
+	}
 }

@@ -30,7 +30,7 @@ namespace UnityEngine
 		internal static void clear()
 		{
 			foreach (GameObject g in all()) { g.destroyed = true; foreach (Component c in g.comps) c.destroyed = true; }
-			roots.Clear(); comps.Clear(); doomed.Clear();
+			roots.Clear(); comps.Clear(); doomed.Clear(); touching.Clear();
 		}
 
 		// ---- messages (the game's Start/Update/... are private, found by reflection)
@@ -105,6 +105,7 @@ namespace UnityEngine
 		internal static void frame()
 		{
 			Component[] list = startPending();
+			triggers(list);
 			foreach (Component c in list) if (c.onEnabled && !c.destroyed && c.started) send(c, "Update");
 			foreach (Component c in list) if (c.onEnabled && !c.destroyed && c.started) send(c, "LateUpdate");
 			foreach (Component c in list) if (c is Animator a && a.onEnabled && !a.destroyed) a.step();
@@ -113,6 +114,33 @@ namespace UnityEngine
 			foreach (Object o in due) destroyNow(o);
 			comps.RemoveAll(c => c.destroyed);
 			Input.endFrame();
+		}
+
+		// ---- trigger colliders, before Update as the engine's physics step: OnTriggerStay2D to both objects while their
+		// rectangles (position, sizeDelta times scale) overlap, OnTriggerExit2D once they stop or one is gone
+		static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+		static void triggers(Component[] list)
+		{
+			var cs = new List<Collider2D>();
+			foreach (Component c in list) if (c is Collider2D k && k.isTrigger && k.onEnabled && !k.destroyed) cs.Add(k);
+			var now = new HashSet<(Collider2D, Collider2D)>();
+			for (int i = 0; i < cs.Count; i++)
+				for (int j = i + 1; j < cs.Count; j++)
+					if (overlap((RectTransform)cs[i].transform, (RectTransform)cs[j].transform)) now.Add((cs[i], cs[j]));
+			foreach (var (a, b) in now) { hit(a, b, "OnTriggerStay2D"); hit(b, a, "OnTriggerStay2D"); }
+			foreach (var (a, b) in touching)
+				if (!now.Contains((a, b)) && !now.Contains((b, a))) { hit(a, b, "OnTriggerExit2D"); hit(b, a, "OnTriggerExit2D"); }
+			touching = now;
+		}
+		static bool overlap(RectTransform a, RectTransform b)
+		{
+			Vector3 d = a.position - b.position, sa = a.lossyScale, sb = b.lossyScale;
+			return Mathf.Abs(d.x) < (a.sizeDelta.x * sa.x + b.sizeDelta.x * sb.x) / 2 && Mathf.Abs(d.y) < (a.sizeDelta.y * sa.y + b.sizeDelta.y * sb.y) / 2;
+		}
+		static void hit(Collider2D to, Collider2D other, string n)
+		{
+			if (to.destroyed || to.go.destroyed) return;
+			foreach (Component c in to.go.comps.ToArray()) if (!c.destroyed) send(c, n, new[] { typeof(Collider2D) }, new object[] { other });
 		}
 
 		// Start for the components that have not started; input waits for it too

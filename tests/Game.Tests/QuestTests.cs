@@ -96,19 +96,55 @@ namespace Game.Tests
             Run.toHome();
             quests.makeQuest(4);
             Driver.frames(40);
-            QuestWindow card = Assert.Single(cards);
-            Vector3 p = card.transform.position;
-            Driver.tap(p.x + 330, p.y + 578);
-            card.dragBasePosSet();
-            Driver.tap(-50, 578);
-            card.drag();
-            card.dragEnd();
-            card.dragSetInertia();
+            Assert.Single(cards);
+            Assert.True(Driver.drag(Base, -50, 578));
             Driver.frames(30);
             Assert.Empty(cards);
             Assert.Empty(gd.sd.questHave);
             Assert.Equal(0, gd.sd.questData[4].challengeNum);
             Assert.Equal(1, gd.getLv());
+            Assert.Empty(Driver.errors);
+        }
+
+        [Fact]
+        public void aShortDragMovesTheCardAndKeepsIt()
+        {
+            Run.toHome();
+            quests.makeQuest(4);
+            Driver.frames(40);
+            QuestWindow card = Assert.Single(cards);
+            card.transform.localPosition = Vector3.zero;
+            // the finger lands 10 px off the centre and moves 30 px right; the card slides on a little after it
+            Assert.True(Driver.drag(Base, 360, 578));
+            Driver.frames(60);
+            Assert.Same(card, Assert.Single(cards));
+            Assert.InRange(card.transform.localPosition.x, 31, 200);
+            Assert.DoesNotContain("q_tap", Driver.played);
+            Assert.True(Driver.click(Front));
+            Assert.Contains("q_tap", Driver.played);
+            Assert.Empty(Driver.errors);
+        }
+
+        [Fact]
+        public void aTapOnACardUnderAnotherOnlyBringsItToTheFront()
+        {
+            Run.toHome();
+            quests.makeQuest(4);
+            quests.makeQuest(4);
+            Driver.frames(40);
+            cards[0].transform.localPosition = Vector3.zero;
+            cards[1].transform.localPosition = new Vector3(30, 20, 0);
+            Driver.frames(1);
+            Assert.True(Driver.click(Base));
+            Assert.NotNull(Driver.find(Front));
+            Assert.DoesNotContain("q_tap", Driver.played);
+            Assert.True(Driver.click(Front));
+            Assert.Single(Driver.played, "q_tap");
+            // moved apart, the other card starts at the first tap
+            Driver.find(Base).transform.localPosition = new Vector3(200, 200, 0);
+            Driver.frames(1);
+            Assert.True(Driver.click(Base));
+            Assert.Equal(2, Driver.played.FindAll(x => x == "q_tap").Count);
             Assert.Empty(Driver.errors);
         }
 
