@@ -46,14 +46,19 @@ namespace UnityEngine
 		public static bool click(string path)
 		{
 			World.startPending();
-			GameObject g = find(path);
-			Button b = g != null && g.activeInHierarchy ? g.GetComponent<Button>() : null;
+			Button b = activeAt<Button>(path);
 			if (b == null || !clickable(b)) return false;
 			try { b.onClick.Invoke(); } catch (Exception e) { Debug.LogException(e); }
 			World.frame();
 			return true;
 		}
 		static bool clickable(Button b) => b.enabled && b.interactable;
+		// the component T of the active object at path, or null
+		static T activeAt<T>(string path) where T : Component
+		{
+			GameObject g = find(path);
+			return g != null && g.activeInHierarchy ? g.GetComponent<T>() : null;
+		}
 
 		// a tap at screen pixel (x, y) (origin bottom left): mouse button 0 down for the next frame, which runs
 		public static void tap(float x, float y)
@@ -68,11 +73,10 @@ namespace UnityEngine
 		public static bool drag(string path, float x, float y)
 		{
 			World.startPending();
-			GameObject g = find(path);
-			EventTrigger t = g != null && g.activeInHierarchy ? g.GetComponent<EventTrigger>() : null;
+			EventTrigger t = activeAt<EventTrigger>(path);
 			if (t == null) return false;
 			// world (0, 0) is the screen's centre
-			Vector3 from = g.transform.position + new Vector3(Screen.width / 2f + 10, Screen.height / 2f + 10, 0), to = new Vector3(x, y, 0);
+			Vector3 from = t.transform.position + new Vector3(Screen.width / 2f + 10, Screen.height / 2f + 10, 0), to = new Vector3(x, y, 0);
 			Input.mousePosition = from;
 			t.send(EventTriggerType.PointerDown);
 			for (int i = 1; i <= 10; i++)
@@ -108,8 +112,7 @@ namespace UnityEngine
 		public static bool slide(string path, float value)
 		{
 			World.startPending();
-			GameObject g = find(path);
-			Slider s = g != null && g.activeInHierarchy ? g.GetComponent<Slider>() : null;
+			Slider s = activeAt<Slider>(path);
 			if (s == null) return false;
 			s.value = value;
 			World.frame();
