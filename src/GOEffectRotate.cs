@@ -60,19 +60,19 @@ public class GOEffectRotate : MonoBehaviour {
 			// While stopping, rotate back toward the starting orientation.
 			tra.rotation = Quaternion.RotateTowards(tra.rotation, Quaternion.Euler(baseRotation), speed * Time.deltaTime);
 			if(x){
-				// Exact float comparison of Euler angles; any single enabled axis matching ends
-				// the stop.
-				if(tra.rotation.eulerAngles.x == baseRotation.x ){
+				// Compared as rotations, since converted Euler angles differ slightly from the
+				// stored ones; any single enabled axis matching ends the stop.
+				if(Quaternion.Angle(tra.rotation, Quaternion.Euler(baseRotation)) == 0){
 					xc = true;
 				}
 			}
 			if(y){
-				if(tra.rotation.eulerAngles.y == baseRotation.y ){
+				if(Quaternion.Angle(tra.rotation, Quaternion.Euler(baseRotation)) == 0){
 					yc = true;
 				}
 			}
 			if(z){
-				if(tra.rotation.eulerAngles.z == baseRotation.z ){
+				if(Quaternion.Angle(tra.rotation, Quaternion.Euler(baseRotation)) == 0){
 					zc = true;
 				}
 			}

@@ -49,8 +49,8 @@ public class GOEffectRotateRe : MonoBehaviour {
 
 		tra.rotation = Quaternion.RotateTowards(tra.rotation, Quaternion.Euler(targetRotation), speed2 * Time.deltaTime);
 
-		// Exact Euler comparison; RotateTowards reaching the target makes it equal.
-		if(tra.rotation.eulerAngles == targetRotation){
+		// Compared as rotations: reported Euler angles lie in 0..360, so a negative target never equals them.
+		if(Quaternion.Angle(tra.rotation, Quaternion.Euler(targetRotation)) == 0){
 			makeTarget();
 		}
 

@@ -28,6 +28,8 @@ public class GOEffectTexAnime : MonoBehaviour {
 		mat.mainTexture = tex[0];
 
 		animeC++;
+		if(animeC >= tex.GetLength(0))
+			animeC = 0;
 			
 	}
 

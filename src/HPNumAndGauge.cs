@@ -20,10 +20,10 @@ public class HPNumAndGauge : MonoBehaviour {
 	public void init(int max, int now){
 		gauge.setInit(max, now);
 		num.init();
-		// Only the number is set here; up() changes the number, not the gauge.
 		num.setNum(now);
 	}
 	public void up(int x){
+		gauge.setNum(x);
 		num.setNum(x);
 
 	}

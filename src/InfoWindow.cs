@@ -15,9 +15,9 @@ public class InfoWindow : MonoBehaviour {
 		OK
 	}
 	/// <summary>
-	/// Static, so the mode of the last window made is used by every open window's OK button.
+	/// Each window's own mode, used by its OK button.
 	/// </summary>
-	static Mode mode = Mode.NORMAL;
+	Mode mode = Mode.NORMAL;
 	public enum OK
 	{
 		NONE,
@@ -52,7 +52,6 @@ public class InfoWindow : MonoBehaviour {
 	public static InfoWindow make(Mode mode, string text, Transform parent)
 	{
 		MyWork w = new MyWork ();
-		InfoWindow.mode = mode;
 		GameObject o = null;
 		if (mode == Mode.NORMAL)	o = (GameObject)Instantiate(w.loadR("Prefabs/InfoWindow"));
 		else if (mode == Mode.OK)	o = (GameObject)Instantiate(w.loadR("Prefabs/InfoWindowOK"));
@@ -62,6 +61,7 @@ public class InfoWindow : MonoBehaviour {
 		o.transform.localScale = Vector3.one;
 		
 		InfoWindow b = o.GetComponent<InfoWindow>();
+		b.mode = mode;
 		b.setText(text);
 		o.SetActive(true);
 		return b;

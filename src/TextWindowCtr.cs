@@ -39,9 +39,10 @@ public class TextWindowCtr : MonoBehaviour {
 		closeLoop ();
 	}
 	public void addText(string str){
-		// Only the first queued line starts a scene. Later lines wait until WAIT picks them up.
+		// Only the first queued line starts a scene, and only from WAIT. Later lines, and lines added
+		// while a row is typed or scrolled, wait until WAIT picks them up.
 		// Three shown rows means the box is full, so it scrolls first.
-		if(stock.Count == 0){
+		if(stock.Count == 0 && scene == Scene.WAIT){
 			if(show_row >= 3){
 				changeScene (Scene.SCROLL);
 			}else{
@@ -164,8 +165,8 @@ public class TextWindowCtr : MonoBehaviour {
 		okuriOff ();
 	}
 	void showLoop(){
-		// An empty string never ends, so the window stays in SHOW.
-		if(showStr.Length >= 1 && showStr.Length > showStr_index){
+		// An empty string ends at once as an empty row.
+		if(showStr.Length >= showStr_index){
 			if(showStr_index < showStr.Length){
 				text.text += showStr.Substring(showStr_index,1);
 			}

@@ -56,9 +56,8 @@ public class UIImageEffectBlinkColor : MonoBehaviour
             if(timeC >= stopTime)
             {
                 timeC = 0.0f;
-                // After stop the rest of this frame still writes a stepped color, overriding the
-                // reset baseColor for one frame.
                 stop();
+                return;
             }
 
         }

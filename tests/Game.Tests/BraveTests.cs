@@ -200,6 +200,12 @@ namespace Game.Tests
             Driver.frames(2);
             Assert.Equal("現在の勇者が、まだ魔王を倒していないので変更できません！", text(BOX + "/InfoWindowOK(Clone)/Text"));
             Assert.Equal(0, gd.sd.braveActiveIndex);
+            // a question opened after the notice leaves the notice's OK button closing the notice
+            Assert.True(Driver.click(BOX + "/button_bravedel"));
+            Assert.True(Driver.click(BOX + "/InfoWindowOK(Clone)/button_ok"));
+            Driver.frames(60);
+            Assert.Null(Driver.find(BOX + "/InfoWindowOK(Clone)"));
+            Assert.NotNull(Driver.find(BOX + "/InfoWindow(Clone)"));
         }
 
         [Fact]

@@ -221,5 +221,25 @@ namespace Game.Tests
             Assert.Null(Driver.find("CanvasHome/MiniBattle(Clone)"));
             Assert.Empty(Driver.errors);
         }
+
+        [Fact]
+        public void theTextWindowShowsAnEmptyLineAndFinishesARowBeforeItScrolls()
+        {
+            Run.toHome();
+            setUp(10000, 11, Te.GUARD);
+            enter();
+            TextWindowCtr textw = Driver.find(MB + "TextWindow").GetComponent<TextWindowCtr>();
+            textw.reset();
+            textw.tapOff();
+            textw.addText("");
+            textw.addText("一");
+            textw.addText("二三四五六");
+            for (int i = 0; i < 20 && !text("TextWindow/Text").EndsWith("二"); i++) Driver.frames(1);
+            // added while the third row is typed
+            textw.addText("七");
+            Driver.frames(60);
+            Assert.Equal("一\n二三四五六\n七\n", text("TextWindow/Text"));
+            Assert.True(textw.isEnd());
+        }
     }
 }
