@@ -136,15 +136,15 @@ public class HpCtr : MonoBehaviour
 			{
 				lv = 200000;
 			}
-			// lv/200000 is integer division, so max is 30 only at level 200000 and 1 below it.
-			int max = (int)(30*(lv/200000));
+			// max grows with the level up to 30 at level 200000, e.g. 15 at level 100000.
+			int max = (int)(30*(lv/200000f));
 			if(max<1)
 			{
 				max=1;
 			}
 			
-			// Heals 100/max percent for each whole minute passed, capped at 100. At max 1, a
-			// single minute heals fully.
+			// Heals 100/max percent for each whole minute passed, capped at 100. At max 1 (below
+			// level 13334), a single minute heals fully.
 			int per = (int)(100/max)*minute;
 			if(per>100)
 			{

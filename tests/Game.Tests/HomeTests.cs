@@ -66,7 +66,8 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(1, 1, 100)]          // below level 200000 one minute heals all
+        [InlineData(1, 1, 100)]          // at a low level one minute heals all
+        [InlineData(100000, 2, 12)]      // slower with the level: at 100000 each minute heals 6%
         [InlineData(200000, 2, 6)]       // from 200000 each minute heals 3%
         public void hpComesBackForEachWholeMinute(int lv, int minutes, int percent)
         {
