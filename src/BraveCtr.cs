@@ -137,7 +137,7 @@ public class BraveData
 			,cData = CharacterData.copy(bd.cData)
 			,ID = bd.ID
 			,braveImgStep = bd.braveImgStep
-			,items = new List< BattleItemData >(bd.items)
+			,items = new List< BattleItemData >(BattleItemData.copy(bd.items.ToArray()))
 		};
 	}
 }
