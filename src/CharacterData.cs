@@ -87,6 +87,7 @@ public class CharacterData
 		c.para.CopyTo(ret.para, 0);
 		ret.name = c.name;
 		ret.nameMemo = c.nameMemo;
+		ret.nameMemo2 = c.nameMemo2;
 		ret.ID = c.ID;
 		c.paraUp.CopyTo(ret.paraUp, 0);
 		if (c.minid_pos != null)
