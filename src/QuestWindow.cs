@@ -258,9 +258,9 @@ ob_sindo.SetActive(true);
 			text_sindo.text = "";
 ob_sindo.SetActive(false);
 }
-// The item marker only appears when itemID is above 1. makeResult and resultTask, however, grant
-// and show any itemID above 0.
-if(itemID>1){
+// The item marker appears for any itemID above 0, the same items that makeResult grants and
+// resultTask shows.
+if(itemID>0){
 ob_item.SetActive(true);
 }else{
 ob_item.SetActive(false);
