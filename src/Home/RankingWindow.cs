@@ -317,7 +317,7 @@ namespace Home
             int[] scoreset = calcScore();
             // Only a level above the last sent score is uploaded; otherwise it skips straight to
             // fetching the lists, and score_hold stays 0.
-            if (scoreset[0] > gd.sd.rankData.rankData[rankingIndex].lastScore)
+            if (scoreset[0] > gd.sd.rankData.rankData[rankingIndex].score)
             {
                 score_hold = scoreset[0];
                 rCGI.rankingScoreAdd(rankingIndex, scoreset[0], scoreset[1], gd.sd);

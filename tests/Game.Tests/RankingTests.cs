@@ -77,7 +77,7 @@ namespace Game.Tests
             Run.start(alice);
             Driver.frames(10);
             gold = gd.getGold();
-            // the unchanged level is sent again and keeps its place
+            // the unchanged level is not sent again and keeps its place
             open(120);
             Assert.Equal("1位", text("Rank"));
             line("Top/Line1", "1", "Alice", "Lv120");
