@@ -162,7 +162,7 @@ public class MiniDungeon : MonoBehaviour
 		}
 	}
 	public static void enableLvToParaParty(MiniDungeonMonsterDataLib lib_m, int lv,CharacterData c){
-		c = makePartyData (lib_m, c.ID, lv,c.getHp());
+		makePartyData (lib_m, c.ID, lv,c.getHp()).para.CopyTo (c.para, 0);
 	}
 	//ボスを倒したのに、階段がない場合に階段を作る
 	void bugSupport_nostepsByBoss()
@@ -172,7 +172,7 @@ public class MiniDungeon : MonoBehaviour
 		if (gd.sd.minid_f % 10 == 0) {
 			bool alive = false;
 			foreach(CharacterData boss in enemys){
-				if (boss.minid_boss) {
+				if (boss.minid_boss && !boss.isDead ()) {
 					alive = true;
 					break;
 				}
@@ -2320,7 +2320,7 @@ public class MiniDungeon : MonoBehaviour
 					partyCtr [i].damage (ev.damage);
 					partyCtr [i].efDamage ();
 					if (ev.enabled_damage) {
-						party [ev.targetIndex].addPara (CharacterData.Para.HP, -ev.damage);
+						party [i].addPara (CharacterData.Para.HP, -ev.damage);
 					}
 				}
 			}
@@ -2680,7 +2680,7 @@ public class MiniDungeon : MonoBehaviour
 			} else if (battle_enemyD.minid_onigiriPer <= 80) {
 				ev.text = getCharaName (-1) + "はｵﾆｷﾞﾘをﾍﾟﾛﾍﾟﾛ！";
 				if (SaveData.english) {	ev.text = getCharaName (-1) + " ate rice balls and sleepy!"; }
-			} else if (battle_enemyD.minid_onigiriPer >= 100) {
+			} else {
 				ev.text = getCharaName (-1) + "は満腹そうだ！";
 				if (SaveData.english) {	ev.text = getCharaName (-1) + " satiety!"; }
 			}
@@ -3750,7 +3750,7 @@ public class MiniDungeon : MonoBehaviour
 		case 3:	//にげる
 			gd.seOK ();
 			ob_buttonSet_command.SetActive (false);
-			changeScene (Scene.ESCAPE);
+			changeBattleScene (BattleScene.ESCAPE);
 			break;
 		}
 	}

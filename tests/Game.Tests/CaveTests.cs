@@ -156,9 +156,14 @@ namespace Game.Tests
 
             Driver.quit();
             Run.toHome(path);
+            // a boss floor whose boss is beaten gets stairs back if it has none
+            gd.sd.minid_f = 10;
+            map.enemys.Add(new CharacterData { minid_boss = true, minid_pos = new MyWork.TilePos(at.Item1, at.Item2) });
+            foreach (var s in tiles(map.map_object, 4).ToList()) map.map_object[s.Item1][s.Item2] = 0;
             enter(help: false);
             Assert.Equal(at, (map.bravePos.x, map.bravePos.y));
             Assert.Equal(floor, map.map);
+            Assert.Single(tiles(map.map_object, 4));
             Assert.Empty(Driver.errors);
         }
 
@@ -194,6 +199,13 @@ namespace Game.Tests
             Assert.Contains(name + "が起き上がった！", seen);
             Assert.Contains(name + "が仲間に入った！", seen);
             Assert.Equal(new[] { 1000, id }, gd.sd.minid_party.Select(c => c.ID));
+
+            // back in after the brave levels up, the ally is at the brave's new level
+            Assert.True(Driver.click(MD + "Move/button_end"));
+            Driver.frames(30);
+            Run.braveAt(200000);
+            enter(help: false);
+            Assert.Equal(200000, gd.sd.minid_party[1].getPara(CharacterData.Para.LV));
             Assert.Contains("[button: " + MD + "Party/button_partyIcon2]", Driver.screen());
 
             Assert.True(Driver.click(MD + "Party/button_partyIcon2"));
@@ -221,6 +233,20 @@ namespace Game.Tests
             Assert.Equal(GameMain.Scene.LEVELUP, GameMain.scene);
             Assert.Equal(1, gd.sd.minid_f);
             Assert.False(gd.sd.minid_new);
+            Assert.Empty(Driver.errors);
+        }
+
+        [Fact]
+        public void fleeingFromABlueForceMonsterHealsIt()
+        {
+            Run.toHome();
+            setUp(100000);
+            enter();
+            map.monsterRecover = true;
+            var monster = nearestMonster();
+            map.enemys.First(e => (e.minid_pos.x, e.minid_pos.y) == monster).setPara(CharacterData.Para.HP, 1);
+            string seen = walkTo(monster, first: 3);
+            Assert.Contains("勇者は逃げ出した！\n青い力で敵の魔物のHPが回復した！", seen);
             Assert.Empty(Driver.errors);
         }
 
