@@ -37,8 +37,8 @@ public class MiniDungeonDarkCtr : MonoBehaviour
         {
             img = this.gameObject.GetComponent<UnityEngine.UI.Image>();
         }
-        // toNoDark is not cleared here, so calling dark during a fade-out leaves both loops
-        // running on the shared timeC.
+        // toNoDark is cleared so that a fade-out still running stops and leaves the darkness on.
+        toNoDark = false;
         toDark = true;
         Color c = img.color;
         c.a = 0f;

@@ -749,6 +749,10 @@ public void changeObject(MyWork.TilePos p,int objectid)
              if (masuX == p.x && masuY == p.y)
              {
                  RectTransform fromRect = obs_map[b, a].GetComponent<RectTransform>();
+                 if (obs_objects[b, a] != null)
+                 {
+                     Destroy(obs_objects[b, a]);
+                 }
                  makeTile(TipType.OBJECT, b, a, fromRect.localPosition.x, fromRect.localPosition.y, masuX, masuY);
              }
          }

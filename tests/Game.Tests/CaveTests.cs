@@ -280,6 +280,45 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void thirdMushroomUncoversTheStairs()
+        {
+            Run.toHome();
+            setUp(100000);
+            enter();
+            int dir = freeDir(), x = map.bravePos.x, y = map.bravePos.y;
+            map.map_object[x][y] = 7;
+            map.map_object[x + DX[dir]][y + DY[dir]] = 11;
+            gd.sd.minid_items = new[] { MiniDungeonItemBarCtr.Item.MUSHROOM, MiniDungeonItemBarCtr.Item.MUSHROOM };
+            Assert.True(Driver.click(MD + "Move/button_end"));
+            Driver.frames(30);
+            enter(help: false);
+            Assert.Contains("<minidungeon_objects_6>", Driver.screen());
+            step(dir);
+            Assert.Contains("階段を覆っていた草が消滅した！", tapThrough());
+            Assert.Equal(4, map.map_object[x][y]);
+            // the covered stairs' tile gives way to the stairs'
+            Assert.DoesNotContain("<minidungeon_objects_6>", Driver.screen());
+            Assert.Empty(Driver.errors);
+        }
+
+        [Fact]
+        public void darknessCalledBackWhileClearingStays()
+        {
+            Run.toHome();
+            setUp(100000);
+            enter();
+            var dark = Driver.find(MD + "Map/Dark").GetComponent<MiniDungeonDarkCtr>();
+            dark.dark();
+            Driver.frames(30);
+            dark.noDark();
+            Driver.frames(5);
+            dark.dark();
+            Driver.frames(30);
+            Assert.True(shown(MD + "Map/Dark"));
+            Assert.Equal(1f, dark.GetComponent<Image>().color.a);
+        }
+
+        [Fact]
         public void everyFloorBandHasMonstersAndTheirSkillsHaveEveryType()
         {
             var d = new MiniDungeonDungeonDataLib();
