@@ -156,9 +156,14 @@ namespace Game.Tests
 
             Driver.quit();
             Run.toHome(path);
+            // a boss floor whose boss is beaten gets stairs back if it has none
+            gd.sd.minid_f = 10;
+            map.enemys.Add(new CharacterData { minid_boss = true, minid_pos = new MyWork.TilePos(at.Item1, at.Item2) });
+            foreach (var s in tiles(map.map_object, 4).ToList()) map.map_object[s.Item1][s.Item2] = 0;
             enter(help: false);
             Assert.Equal(at, (map.bravePos.x, map.bravePos.y));
             Assert.Equal(floor, map.map);
+            Assert.Single(tiles(map.map_object, 4));
             Assert.Empty(Driver.errors);
         }
 
@@ -194,6 +199,13 @@ namespace Game.Tests
             Assert.Contains(name + "が起き上がった！", seen);
             Assert.Contains(name + "が仲間に入った！", seen);
             Assert.Equal(new[] { 1000, id }, gd.sd.minid_party.Select(c => c.ID));
+
+            // back in after the brave levels up, the ally is at the brave's new level
+            Assert.True(Driver.click(MD + "Move/button_end"));
+            Driver.frames(30);
+            Run.braveAt(200000);
+            enter(help: false);
+            Assert.Equal(200000, gd.sd.minid_party[1].getPara(CharacterData.Para.LV));
             Assert.Contains("[button: " + MD + "Party/button_partyIcon2]", Driver.screen());
 
             Assert.True(Driver.click(MD + "Party/button_partyIcon2"));
@@ -225,6 +237,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void fleeingFromABlueForceMonsterHealsIt()
+        {
+            Run.toHome();
+            setUp(100000);
+            enter();
+            map.monsterRecover = true;
+            var monster = nearestMonster();
+            map.enemys.First(e => (e.minid_pos.x, e.minid_pos.y) == monster).setPara(CharacterData.Para.HP, 1);
+            string seen = walkTo(monster, first: 3);
+            Assert.Contains("勇者は逃げ出した！\n青い力で敵の魔物のHPが回復した！", seen);
+            Assert.Empty(Driver.errors);
+        }
+
+        [Fact]
         public void lockedStairsNeedTheKey()
         {
             Run.toHome();
@@ -251,6 +277,45 @@ namespace Game.Tests
             Assert.Null(gd.sd.minid_items);
             Assert.False(shown(MD + "ItemBar"));
             Assert.Empty(Driver.errors);
+        }
+
+        [Fact]
+        public void thirdMushroomUncoversTheStairs()
+        {
+            Run.toHome();
+            setUp(100000);
+            enter();
+            int dir = freeDir(), x = map.bravePos.x, y = map.bravePos.y;
+            map.map_object[x][y] = 7;
+            map.map_object[x + DX[dir]][y + DY[dir]] = 11;
+            gd.sd.minid_items = new[] { MiniDungeonItemBarCtr.Item.MUSHROOM, MiniDungeonItemBarCtr.Item.MUSHROOM };
+            Assert.True(Driver.click(MD + "Move/button_end"));
+            Driver.frames(30);
+            enter(help: false);
+            Assert.Contains("<minidungeon_objects_6>", Driver.screen());
+            step(dir);
+            Assert.Contains("階段を覆っていた草が消滅した！", tapThrough());
+            Assert.Equal(4, map.map_object[x][y]);
+            // the covered stairs' tile gives way to the stairs'
+            Assert.DoesNotContain("<minidungeon_objects_6>", Driver.screen());
+            Assert.Empty(Driver.errors);
+        }
+
+        [Fact]
+        public void darknessCalledBackWhileClearingStays()
+        {
+            Run.toHome();
+            setUp(100000);
+            enter();
+            var dark = Driver.find(MD + "Map/Dark").GetComponent<MiniDungeonDarkCtr>();
+            dark.dark();
+            Driver.frames(30);
+            dark.noDark();
+            Driver.frames(5);
+            dark.dark();
+            Driver.frames(30);
+            Assert.True(shown(MD + "Map/Dark"));
+            Assert.Equal(1f, dark.GetComponent<Image>().color.a);
         }
 
         [Fact]
