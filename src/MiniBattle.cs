@@ -1344,6 +1344,7 @@ public class MiniBattle : MonoBehaviour {
                 if (recover < 1) recover = 1;
 
                 bd = new BattleData();
+                bd.target = BattleData.Target.ENEMY;
                 bd.recover = recover;
                 if (!SaveData.english) {
                     bd.text = enemyCharaData.name + "はHPが" + recover + "回復した！";

@@ -139,6 +139,24 @@ namespace Game.Tests
             Assert.Empty(Driver.errors);
         }
 
+        [Fact]
+        public void enemyRecoveryHealsItsHp()
+        {
+            Run.toHome();
+            setUp(200, 16, Te.GUARD);
+            enter();
+            Gauge hp = Driver.find("CanvasHome/MiniBattle(Clone)").GetComponent<MiniBattle>().gauge_enemy;
+            Driver.click(MB + "Command/buttonCommand2");
+            tapUntil("");
+            int hurt = hp.getNowNum();
+
+            // guard against guard: no one is hit, and the mushroom man uses its recovery
+            Driver.click(MB + "Command/buttonCommand1");
+            Assert.Contains("キノコマンはHPが1回復した！", tapUntil(""));
+            Assert.Equal(hurt + 1, hp.getNowNum());
+            Assert.Empty(Driver.errors);
+        }
+
         [Theory]
         [InlineData("button_box_open", 200)]
         [InlineData("button_box_cancel", 100)]
