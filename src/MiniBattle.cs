@@ -2251,9 +2251,8 @@ public class MiniBattle : MonoBehaviour {
                                 tes[i] = mdata.te_type[0];
                             }
                         } else {
-                            // Mathf.Repeat with length 2 gives only 0 or 1, so this alternates
-                            // between ATTACK and GUARD.
-                            tes[i] = (Te)(Mathf.Repeat((int)tes[i - 1] + 1, 2));
+                            // Steps to the next tactic of the set, wrapping to its first.
+                            tes[i] = mdata.te_type[(int)Mathf.Repeat(System.Array.IndexOf(mdata.te_type, tes[i - 1]) + 1, mdata.te_type.Length)];
                         }
                     }
                     
@@ -2268,9 +2267,8 @@ public class MiniBattle : MonoBehaviour {
                                 tes[i] = mdata.te_type[0];
                             }
                         }else {
-                            // Values wrap into 0 to 1 as well, so the reverse order also
-                            // alternates ATTACK and GUARD.
-                            tes[i] = (Te)(Mathf.Repeat((int)tes[i - 1] - 1, 2));
+                            // Steps to the previous tactic of the set, wrapping to its last.
+                            tes[i] = mdata.te_type[(int)Mathf.Repeat(System.Array.IndexOf(mdata.te_type, tes[i - 1]) - 1, mdata.te_type.Length)];
                         }
                         
                     }

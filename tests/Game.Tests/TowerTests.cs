@@ -219,6 +219,17 @@ namespace Game.Tests
                 Assert.NotNull(gd.sd.minib_data.monsterD[id]);
             }
             Assert.NotNull(gd.sd.minib_data.monsterD[53]);
+
+            // a monster of all three tactics in sequential (reverse) order steps attack, guard, magic (backwards)
+            for (int id = 1; id <= 53; id++)
+            {
+                int order = lib.get(id, MiniBattleDataLib.Para.TE_ORDER);
+                if (order == 0 || lib.get(id, MiniBattleDataLib.Para.TE_TYPE_NUM) != 3) continue;
+                Te[] te = gd.sd.minib_data.monsterD[id].te;
+                for (int i = 1; i < te.Length; i++)
+                    if (te[i - 1] <= Te.MAGIC && te[i] <= Te.MAGIC && te[i] != te[i - 1])
+                        Assert.Equal((Te)(((int)te[i - 1] + order) % 3), te[i]);
+            }
             Assert.Empty(Driver.errors);
         }
 
