@@ -117,7 +117,7 @@ namespace Game.Tests
         public void matchLostEndsTheRunWithTheBetGoneAndTheBraveDown()
         {
             Run.toHome();
-            setUp(1);
+            setUp(300);
             gd.sd.minic_f = 40;
             int gold = gd.sd.gold;
             enter();
@@ -125,7 +125,10 @@ namespace Game.Tests
             Assert.Equal("ボス", text("TopBar/Boss/Text"));
             Driver.click(MC + "Tip/tipButton1");
 
-            Assert.Contains("勇者は敗北した…", tapUntil(null, false));
+            string seen = tapUntil(null, false);
+            Assert.Contains("勇者は敗北した…", seen);
+            // a hit on the brave is held to a third of the brave's own max HP of 3
+            Assert.Contains("勇者は1のﾀﾞﾒｰｼﾞ！", seen);
             Driver.frames(30);
             Assert.Null(Driver.find("CanvasHome/MiniCard(Clone)"));
             Assert.NotEqual(GameMain.Scene.MINICARD, GameMain.scene);
