@@ -63,10 +63,9 @@ public class MiniCardEfYamaCard : MonoBehaviour {
 		}
 		rect.position = Vector3.MoveTowards (rect.position, rect_pos_hand [move_targetPos].position, speed*Time.deltaTime);
 
-		// Scale is (scale-1) divided by remaining/start distance, plus 1, capped at scale. With
-		// scale 1.6 the cap holds until under 60% of the path is left; at 75% left s is 1.8, so
-		// capped at 1.6.
-		float s = (scale - 1) / (Vector3.Distance (rect.position, rect_pos_hand [move_targetPos].position) / distance);
+		// Scale is (scale-1) times the share of the path already covered, plus 1, capped at scale.
+		// With scale 1.6, at 75% left s is 1.15.
+		float s = (scale - 1) * (1 - Vector3.Distance (rect.position, rect_pos_hand [move_targetPos].position) / distance);
 		s += 1;
 		if (s > scale) {
 			s = scale;

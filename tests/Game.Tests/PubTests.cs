@@ -251,7 +251,10 @@ namespace Game.Tests
             tapUntil(MC + "Space/PassOr", false);
 
             Assert.True(Driver.click(MC + "Space/Yama/game_tap_buttonYama"));
-            Driver.frames(60);
+            // the drawn card grows on its way to the hand
+            Driver.frames(5);
+            Assert.InRange(Driver.find(MC + "Space/Yama/YamaEf(Clone)").transform.localScale.x, 1.01f, 1.59f);
+            Driver.frames(55);
             Assert.Equal(4, hands.childCount);
             Assert.Equal("4", text("Yamahuda/Brave"));
             tapUntil(MC + "Space/PassOr", false);
