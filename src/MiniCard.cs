@@ -986,6 +986,7 @@ public class MiniCard : MonoBehaviour {
 			hand_enemy.Add(deck_enemy[0]);
 			deck_enemy.RemoveAt(0);
 			upYamahudaNum();
+			upEnemyHandShow();
 		}else{
 
 		}
@@ -1711,9 +1712,9 @@ public class MiniCard : MonoBehaviour {
 					bd.text = "Recovered Hp of "+masterName[(int)my]+"!";
 				}
 				if(my == Player.BRAVE){
-					bd.target = BattleData.Target.BRAVE;
+					bd.target = BattleData.Target.BRAVE_OWNER;
 				}else{
-					bd.target = BattleData.Target.ENEMY;
+					bd.target = BattleData.Target.ENEMY_OWNER;
 				}
 				bd.recover = (int)(card_my.getHpMax()*0.1f);
 				list_bd.Add(bd);

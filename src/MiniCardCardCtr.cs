@@ -105,6 +105,7 @@ public class MiniCardCardCtr : MonoBehaviour {
 			img_element.gameObject.SetActive (false);
 		}else{
 			img_element.sprite = sprite_elements [e-1];
+			img_element.gameObject.SetActive (true);
 		}
 
 		// Rarity 1 to 3 get a plain tint; 4 to 6 also turn on the back blink. Other values keep
