@@ -986,6 +986,7 @@ public class MiniCard : MonoBehaviour {
 			hand_enemy.Add(deck_enemy[0]);
 			deck_enemy.RemoveAt(0);
 			upYamahudaNum();
+			upEnemyHandShow();
 		}else{
 
 		}
@@ -1610,7 +1611,7 @@ public class MiniCard : MonoBehaviour {
 
 			//最大ＨＰの３分の１に制限
 			damage = (int)(damage * damageRate);
-			int damageRateMax = (int)(player_hpMax[0] / 3);
+			int damageRateMax = (int)(player_hpMax[(int)target] / 3);
 			if(damage > damageRateMax){
 				damage = damageRateMax;
 			}
@@ -1711,9 +1712,9 @@ public class MiniCard : MonoBehaviour {
 					bd.text = "Recovered Hp of "+masterName[(int)my]+"!";
 				}
 				if(my == Player.BRAVE){
-					bd.target = BattleData.Target.BRAVE;
+					bd.target = BattleData.Target.BRAVE_OWNER;
 				}else{
-					bd.target = BattleData.Target.ENEMY;
+					bd.target = BattleData.Target.ENEMY_OWNER;
 				}
 				bd.recover = (int)(card_my.getHpMax()*0.1f);
 				list_bd.Add(bd);
