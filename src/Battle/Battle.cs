@@ -1844,8 +1844,8 @@ namespace Battle
 		/// <summary>
 		/// Target values are relative to the side of the user. For an enemy, PARTY picks from
 		/// ENEMY-type entries (its own side) and ENEMY picks from PARTY-type entries. Each branch
-		/// tries at most 50 random indices and returns -1 if none of them hit a living, targetable
-		/// entry.
+		/// tries at most 50 random indices, then takes the first living, targetable entry, and
+		/// returns -1 if there is none.
 		/// </summary>
 		private int battle_enemy_AI_randomTarget(Target tage) {
 			if (tage == Target.PARTY) {
@@ -1868,6 +1868,13 @@ namespace Battle
 						return i;
 					}
 					forStop--;if(forStop <= 0) {break;}
+				}
+			}
+			// With many fallen entries all tries may miss: the first fitting entry is taken then.
+			for(int i = 0; i < list_c.Count; i++) {
+				CharaD other = list_c[i];
+				if (other.type == (tage == Target.PARTY ? CharaD.Type.ENEMY : CharaD.Type.PARTY) && !other.c.isDead() && !other.targetOff) {
+					return i;
 				}
 			}
 			return -1;
@@ -2326,7 +2333,7 @@ namespace Battle
 
 
 								//攻撃威力アップ
-								if (battle_powerUp > 0 || battle_powerUp == -1) {
+								if (thisC.type == CharaD.Type.PARTY && (battle_powerUp > 0 || battle_powerUp == -1)) {
 									if (battle_powerUp != -1) {
 										battle_powerUp--;
 									}
@@ -2838,7 +2845,7 @@ namespace Battle
 					if(thisC.c.isDead()){
 						bd = new BattleD();
 
-						if (thisC.type == CharaD.Type.PARTY || thisC.c.ID >= 50 || thisC.c.ID >= 1 || thisC.c.ID >= 5 || thisC.c.ID >= 10) {
+						if (thisC.type == CharaD.Type.PARTY || thisC.c.ID >= 50 || thisC.c.ID == 1 || thisC.c.ID == 5 || thisC.c.ID == 10) {
 							bd.text = thisC.c.name+"は倒れた！";
 							bd.textEn = thisC.c.name+" fell down!!";
 						}
@@ -2848,6 +2855,10 @@ namespace Battle
 							bd.textEn = thisC.c.name+" fell down!!";
 						}
 						bd.seID = 4;
+						//召喚獣
+						if (thisC.c.ID >= 50 && thisC.c.ID <= 58) {
+							bd.summonDel = thisC.index;
+						}
 						list_bd.Add(bd);
 					}
 				}
@@ -2865,7 +2876,7 @@ namespace Battle
 					if(thisC.c.isDead()){
 						bd = new BattleD();
 
-						if (thisC.type == CharaD.Type.PARTY || thisC.c.ID >= 50 || thisC.c.ID >= 1 || thisC.c.ID >= 5 || thisC.c.ID >= 10) {
+						if (thisC.type == CharaD.Type.PARTY || thisC.c.ID >= 50 || thisC.c.ID == 1 || thisC.c.ID == 5 || thisC.c.ID == 10) {
 							bd.text = thisC.c.name+"は倒れた！";
 							bd.textEn = thisC.c.name+" fell down!!";
 						}
@@ -2875,6 +2886,10 @@ namespace Battle
 							bd.textEn = thisC.c.name+" fell down!!";
 						}
 						bd.seID = 4;
+						//召喚獣
+						if (thisC.c.ID >= 50 && thisC.c.ID <= 58) {
+							bd.summonDel = thisC.index;
+						}
 						list_bd.Add(bd);
 					}
 				}
@@ -2984,6 +2999,12 @@ namespace Battle
 			for(int i = 0; i < pos_summon_used.Length; i++) {
 				if (!pos_summon_used[i]) {
 					num++;
+				}
+			}
+			// A summon another part already picked this turn takes its slot when it is played.
+			foreach(CharaD c in list_c) {
+				if (c.type == CharaD.Type.ENEMY && c.skillOK && lib_i.get(c.skill, ItemDataLib.ParaSkill.SKILL_TYPE) == (int)ItemDataLib.SkillType.SUMMON) {
+					num--;
 				}
 			}
 			return num;
@@ -3520,7 +3541,7 @@ namespace Battle
 
 
 			if (angoId >= 0) {
-				gd.sd.ango[0] = true;
+				gd.sd.ango[angoId] = true;
 
 
 				if(!SaveData.english){textw.addText("暗号を入手！");}
