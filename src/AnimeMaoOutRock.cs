@@ -15,7 +15,7 @@ public class AnimeMaoOutRock : MonoBehaviour {
 		tra.localPosition = new Vector3(Random.Range(-220, 220), -100, 0);
 		speed = 300 + Random.Range(1, 300);
 		
-		img.sprite = sprites[Random.Range(0, sprites.Length - 1)];
+		img.sprite = sprites[Random.Range(0, sprites.Length)];
 		img.SetNativeSize();
 	}
 

@@ -150,9 +150,9 @@ namespace Battle
 			}
 
 			Vector2 sc_size = rectt_scroll_base.sizeDelta;
-			// The width also counts three slots for the fixed entries, plus 50. For example, 4
-			// icons give 85*7+50 = 645.
-			sc_size.x = (85)*(3+icon_index)+50;
+			// One slot per shown icon, the fixed entries included, plus 50. For example, 4 icons
+			// give 85*4+50 = 390.
+			sc_size.x = (85)*icon_index+50;
 			rectt_scroll_base.sizeDelta = sc_size;
 
 		}
