@@ -59,20 +59,21 @@ public class GOEffectRotate : MonoBehaviour {
 
 			// While stopping, rotate back toward the starting orientation.
 			tra.rotation = Quaternion.RotateTowards(tra.rotation, Quaternion.Euler(baseRotation), speed * Time.deltaTime);
+			// Compared as rotations, since converted Euler angles differ slightly from the stored
+			// ones; any single enabled axis ends the stop once the base rotation is reached.
+			bool atBase = Quaternion.Angle(tra.rotation, Quaternion.Euler(baseRotation)) == 0;
 			if(x){
-				// Compared as rotations, since converted Euler angles differ slightly from the
-				// stored ones; any single enabled axis matching ends the stop.
-				if(Quaternion.Angle(tra.rotation, Quaternion.Euler(baseRotation)) == 0){
+				if(atBase){
 					xc = true;
 				}
 			}
 			if(y){
-				if(Quaternion.Angle(tra.rotation, Quaternion.Euler(baseRotation)) == 0){
+				if(atBase){
 					yc = true;
 				}
 			}
 			if(z){
-				if(Quaternion.Angle(tra.rotation, Quaternion.Euler(baseRotation)) == 0){
+				if(atBase){
 					zc = true;
 				}
 			}
