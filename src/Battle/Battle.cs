@@ -1533,7 +1533,7 @@ namespace Battle
 								pers[1] = 0;
 							}
 
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE2:
@@ -1550,7 +1550,7 @@ namespace Battle
 							if (battle_summmon_get_emptySlotNum() == 0) {
 								pers[1] = 0;
 							}
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE3:
@@ -1567,7 +1567,7 @@ namespace Battle
 							if (battle_summmon_get_emptySlotNum() == 0) {
 								pers[1] = 0;
 							}
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					default:
@@ -1604,7 +1604,7 @@ namespace Battle
 								50,
 								40, 
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE2:
@@ -1619,7 +1619,7 @@ namespace Battle
 								35,
 								40,40
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE3:
@@ -1636,7 +1636,7 @@ namespace Battle
 								35,35,
 								40,40,
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					default:
@@ -1672,7 +1672,7 @@ namespace Battle
 								50,
 								40,
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE2:
@@ -1687,7 +1687,7 @@ namespace Battle
 								35,
 								40,40
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE3:
@@ -1704,7 +1704,7 @@ namespace Battle
 								35,35,
 								40,40,
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					default:
@@ -1740,7 +1740,7 @@ namespace Battle
 								50,
 								40
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE2:
@@ -1755,7 +1755,7 @@ namespace Battle
 								35,40,
 								battle_summmon_get_emptySlotNum() == 0 ? 0 : 10
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE3:
@@ -1769,7 +1769,7 @@ namespace Battle
 								35,35,40,
 								battle_summmon_get_emptySlotNum() == 0 ? 0 : 10
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					default:
@@ -1883,7 +1883,7 @@ namespace Battle
 		/// This loops until one roll succeeds, so at least one entry in pers must be nonzero.
 		/// Example: {50,0,40} only ever returns the first or the third skill.
 		/// </summary>
-		private int selectSkillRancom(int[] skills, int[] pers) {
+		private int selectSkillRandom(int[] skills, int[] pers) {
 			while (true) {
 				int index = w.random(skills.Length);
 				if (w.kakuritu(pers[index])) {
