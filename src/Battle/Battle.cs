@@ -1528,8 +1528,8 @@ namespace Battle
 							// Each empty summon slot adds 20 to the summon chance. With 4 slots
 							// the chance is 0..80, and it is forced to 0 when no slot is free, so
 							// a summon is never picked with nowhere to place it.
-							pers[1] = battle_summmon_get_emptySlotNum()*20;
-							if (battle_summmon_get_emptySlotNum() == 0) {
+							pers[1] = battle_summon_get_emptySlotNum()*20;
+							if (battle_summon_get_emptySlotNum() == 0) {
 								pers[1] = 0;
 							}
 
@@ -1546,8 +1546,8 @@ namespace Battle
 								40,
 								15,40,40,35
 							};
-							pers[1] = battle_summmon_get_emptySlotNum()*20;
-							if (battle_summmon_get_emptySlotNum() == 0) {
+							pers[1] = battle_summon_get_emptySlotNum()*20;
+							if (battle_summon_get_emptySlotNum() == 0) {
 								pers[1] = 0;
 							}
 							c.skill = selectSkillRandom(skills, pers);
@@ -1563,8 +1563,8 @@ namespace Battle
 								40,
 								15,35,35,40,40,35
 							};
-							pers[1] = battle_summmon_get_emptySlotNum()*20;
-							if (battle_summmon_get_emptySlotNum() == 0) {
+							pers[1] = battle_summon_get_emptySlotNum()*20;
+							if (battle_summon_get_emptySlotNum() == 0) {
 								pers[1] = 0;
 							}
 							c.skill = selectSkillRandom(skills, pers);
@@ -1753,7 +1753,7 @@ namespace Battle
 							int[] pers = {
 								40,
 								35,40,
-								battle_summmon_get_emptySlotNum() == 0 ? 0 : 10
+								battle_summon_get_emptySlotNum() == 0 ? 0 : 10
 							};
 							c.skill = selectSkillRandom(skills, pers);
 						}
@@ -1767,7 +1767,7 @@ namespace Battle
 							int[] pers = {
 								40,
 								35,35,40,
-								battle_summmon_get_emptySlotNum() == 0 ? 0 : 10
+								battle_summon_get_emptySlotNum() == 0 ? 0 : 10
 							};
 							c.skill = selectSkillRandom(skills, pers);
 						}
@@ -2994,7 +2994,7 @@ namespace Battle
 			}
 			return -1;
 		}
-		private int battle_summmon_get_emptySlotNum() {
+		private int battle_summon_get_emptySlotNum() {
 			int num = 0;
 			for(int i = 0; i < pos_summon_used.Length; i++) {
 				if (!pos_summon_used[i]) {
