@@ -2229,8 +2229,8 @@ namespace Battle
 									// replaced by 200. Each percent of equipment lowers the ratio
 									// by 1/sityu, down to a floor of 1, and a smaller ratio means
 									// more power.
-									float tgetPower = CharacterData.makeDefaultPara(lv) / (thisC.c.getPara(CharacterData.Para.POWER) - CharacterData.makeDefaultPara(lv));
-									if (tgetPower < 0) {tgetPower = 200;}
+									float targetPower = CharacterData.makeDefaultPara(lv) / (thisC.c.getPara(CharacterData.Para.POWER) - CharacterData.makeDefaultPara(lv));
+									if (targetPower < 0) {targetPower = 200;}
 									int sityu = 5;
 									if (mode == Mode.AORYU) {
 										sityu = 8;
@@ -2238,17 +2238,17 @@ namespace Battle
 											sityu = 4;
 										}
 									}
-									tgetPower -= thisC.equip_powerNum*1/sityu;
-									if (tgetPower < 1) {tgetPower = 1;}
+									targetPower -= thisC.equip_powerNum*1/sityu;
+									if (targetPower < 1) {targetPower = 1;}
 
-									power = (int)(CharacterData.makeDefaultPara(lv) / tgetPower + CharacterData.makeDefaultPara(lv));
+									power = (int)(CharacterData.makeDefaultPara(lv) / targetPower + CharacterData.makeDefaultPara(lv));
 								}
 								//装備レジストも同様に
 								if (thisC.type == CharaD.Type.ENEMY && target.equip_guardNum > 0) {
 									// Against braves with guard equipment, the enemy's power is
 									// rebuilt from its table power plus guardPercent/sityu. In
 									// Aoryu mode, sityu is 1 for the main parts and 5 for summons.
-									float tgetGuard = lib_e.get(thisC.c.ID, EnemyDataLib.Para.POWER);
+									float targetGuard = lib_e.get(thisC.c.ID, EnemyDataLib.Para.POWER);
 									int sityu = 5;
 									if (mode == Mode.AORYU) {
 										sityu = 1;
@@ -2256,11 +2256,11 @@ namespace Battle
 											sityu = 5;
 										}
 									}
-									tgetGuard += target.equip_guardNum*1/sityu;
-									if (tgetGuard < 1) {tgetGuard++;}
+									targetGuard += target.equip_guardNum*1/sityu;
+									if (targetGuard < 1) {targetGuard++;}
 
 									int lv = thisC.c.getPara(CharacterData.Para.LV);
-									power = CharacterData.makeEnemyPower(lv, tgetGuard)
+									power = CharacterData.makeEnemyPower(lv, targetGuard)
 										+ CharacterData.makeDefaultParaGuard(lv);
 								}
 
