@@ -2196,7 +2196,7 @@ namespace Battle
 
 						// Hits repeat ATTACK_NUM times over all targets. Targets that die
 						// mid-sequence are skipped in later passes.
-						for(int atNum = lib_i.get(skill, ItemDataLib.ParaSkill.ATTACK_NUM), falg=0;falg < atNum;falg++) {
+						for(int atNum = lib_i.get(skill, ItemDataLib.ParaSkill.ATTACK_NUM), hit=0;hit < atNum;hit++) {
 
 							for(int i = 0; i < thisC.targets.Count; i++) {
 								CharaD target = list_c[thisC.targets[i]];
