@@ -3377,16 +3377,16 @@ namespace Battle
 						}
 
 						//召喚終了条件
-						bool flag5 = false;
+						bool summonAlive = false;
 						foreach(CharaD c in list_c) {
 							if (c.type == CharaD.Type.ENEMY && c.c.ID >= 50 && c.c.ID <= 58 && !c.c.isDead()) {
-								flag5 = true;
+								summonAlive = true;
 								break;
 							}
 						}
 						// The summon phase ends when no summon is alive. The parts become
 						// targetable again.
-						if (!flag5) {
+						if (!summonAlive) {
 							aoryu_s = AoryuS.BATTLE1;
 
 							if(!SaveData.english){textw.addText("アオリュウが唸りを上げた！！");}
