@@ -19,8 +19,7 @@ public class AnimeDaimaoOut : MonoBehaviour {
 		w = gameObject.AddComponent<MyWork>();
 		ob_shadow.SetActive(false);
 		
-		Scene s = Scene.BLINK;
-		changeScene(s);
+		changeScene(Scene.BLINK);
 	}
 
 	void Update() {

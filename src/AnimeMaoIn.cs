@@ -29,8 +29,7 @@ public class AnimeMaoIn : MonoBehaviour {
 		ob_mao.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
 
 		
-		Scene s = Scene.SYUSOKU;
-		changeScene(s);
+		changeScene(Scene.SYUSOKU);
 	}
 
 	void Update() {

@@ -18,8 +18,7 @@ public class AnimeMaoOut : MonoBehaviour {
 		w = gameObject.AddComponent<MyWork>();
 		ob_shadow.SetActive(false); // 魔王影
 		
-		Scene s = Scene.BLINK;
-		changeScene(s);
+		changeScene(Scene.BLINK);
 	}
 
 	void Update() {
