@@ -12,7 +12,7 @@ public class AnimeMaoOutRock : MonoBehaviour {
 		tra = transform;
 		// The rock starts at baseY with a random x and is destroyed once it rises 200 above that.
 		// Speed is 301 to 599 units per second.
-		tra.localPosition = new Vector3(Random.Range(-220, 220), -100, 0);
+		tra.localPosition = new Vector3(Random.Range(-220, 220), baseY, 0);
 		speed = 300 + Random.Range(1, 300);
 		
 		img.sprite = sprites[Random.Range(0, sprites.Length)];
