@@ -60,7 +60,7 @@ public class CharacterData
 	{
 		// BRAVE maps to index 0, so BRAVE2 is 1 and PENGUIN is 2; any other value throws out of
 		// range.
-		int index = (int)(braveid - BraveID.BRAVE);
+		int index = braveid - BraveID.BRAVE;
 		string[] ret = new string[] {
 			"勇者",
 			"女勇者",
