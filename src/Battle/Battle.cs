@@ -1528,12 +1528,12 @@ namespace Battle
 							// Each empty summon slot adds 20 to the summon chance. With 4 slots
 							// the chance is 0..80, and it is forced to 0 when no slot is free, so
 							// a summon is never picked with nowhere to place it.
-							pers[1] = battle_summmon_get_emptySlotNum()*20;
-							if (battle_summmon_get_emptySlotNum() == 0) {
+							pers[1] = battle_summon_get_emptySlotNum()*20;
+							if (battle_summon_get_emptySlotNum() == 0) {
 								pers[1] = 0;
 							}
 
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE2:
@@ -1546,11 +1546,11 @@ namespace Battle
 								40,
 								15,40,40,35
 							};
-							pers[1] = battle_summmon_get_emptySlotNum()*20;
-							if (battle_summmon_get_emptySlotNum() == 0) {
+							pers[1] = battle_summon_get_emptySlotNum()*20;
+							if (battle_summon_get_emptySlotNum() == 0) {
 								pers[1] = 0;
 							}
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE3:
@@ -1563,11 +1563,11 @@ namespace Battle
 								40,
 								15,35,35,40,40,35
 							};
-							pers[1] = battle_summmon_get_emptySlotNum()*20;
-							if (battle_summmon_get_emptySlotNum() == 0) {
+							pers[1] = battle_summon_get_emptySlotNum()*20;
+							if (battle_summon_get_emptySlotNum() == 0) {
 								pers[1] = 0;
 							}
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					default:
@@ -1604,7 +1604,7 @@ namespace Battle
 								50,
 								40, 
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE2:
@@ -1619,7 +1619,7 @@ namespace Battle
 								35,
 								40,40
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE3:
@@ -1636,7 +1636,7 @@ namespace Battle
 								35,35,
 								40,40,
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					default:
@@ -1672,7 +1672,7 @@ namespace Battle
 								50,
 								40,
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE2:
@@ -1687,7 +1687,7 @@ namespace Battle
 								35,
 								40,40
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE3:
@@ -1704,7 +1704,7 @@ namespace Battle
 								35,35,
 								40,40,
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					default:
@@ -1740,7 +1740,7 @@ namespace Battle
 								50,
 								40
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE2:
@@ -1753,9 +1753,9 @@ namespace Battle
 							int[] pers = {
 								40,
 								35,40,
-								battle_summmon_get_emptySlotNum() == 0 ? 0 : 10
+								battle_summon_get_emptySlotNum() == 0 ? 0 : 10
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					case AoryuS.BATTLE3:
@@ -1767,9 +1767,9 @@ namespace Battle
 							int[] pers = {
 								40,
 								35,35,40,
-								battle_summmon_get_emptySlotNum() == 0 ? 0 : 10
+								battle_summon_get_emptySlotNum() == 0 ? 0 : 10
 							};
-							c.skill = selectSkillRancom(skills, pers);
+							c.skill = selectSkillRandom(skills, pers);
 						}
 						break;
 					default:
@@ -1883,7 +1883,7 @@ namespace Battle
 		/// This loops until one roll succeeds, so at least one entry in pers must be nonzero.
 		/// Example: {50,0,40} only ever returns the first or the third skill.
 		/// </summary>
-		private int selectSkillRancom(int[] skills, int[] pers) {
+		private int selectSkillRandom(int[] skills, int[] pers) {
 			while (true) {
 				int index = w.random(skills.Length);
 				if (w.kakuritu(pers[index])) {
@@ -2196,7 +2196,7 @@ namespace Battle
 
 						// Hits repeat ATTACK_NUM times over all targets. Targets that die
 						// mid-sequence are skipped in later passes.
-						for(int atNum = lib_i.get(skill, ItemDataLib.ParaSkill.ATTACK_NUM), falg=0;falg < atNum;falg++) {
+						for(int atNum = lib_i.get(skill, ItemDataLib.ParaSkill.ATTACK_NUM), hit=0;hit < atNum;hit++) {
 
 							for(int i = 0; i < thisC.targets.Count; i++) {
 								CharaD target = list_c[thisC.targets[i]];
@@ -2229,8 +2229,8 @@ namespace Battle
 									// replaced by 200. Each percent of equipment lowers the ratio
 									// by 1/sityu, down to a floor of 1, and a smaller ratio means
 									// more power.
-									float tgetPower = CharacterData.makeDefaultPara(lv) / (thisC.c.getPara(CharacterData.Para.POWER) - CharacterData.makeDefaultPara(lv));
-									if (tgetPower < 0) {tgetPower = 200;}
+									float targetPower = CharacterData.makeDefaultPara(lv) / (thisC.c.getPara(CharacterData.Para.POWER) - CharacterData.makeDefaultPara(lv));
+									if (targetPower < 0) {targetPower = 200;}
 									int sityu = 5;
 									if (mode == Mode.AORYU) {
 										sityu = 8;
@@ -2238,17 +2238,17 @@ namespace Battle
 											sityu = 4;
 										}
 									}
-									tgetPower -= thisC.equip_powerNum*1/sityu;
-									if (tgetPower < 1) {tgetPower = 1;}
+									targetPower -= thisC.equip_powerNum*1/sityu;
+									if (targetPower < 1) {targetPower = 1;}
 
-									power = (int)(CharacterData.makeDefaultPara(lv) / tgetPower + CharacterData.makeDefaultPara(lv));
+									power = (int)(CharacterData.makeDefaultPara(lv) / targetPower + CharacterData.makeDefaultPara(lv));
 								}
 								//装備レジストも同様に
 								if (thisC.type == CharaD.Type.ENEMY && target.equip_guardNum > 0) {
 									// Against braves with guard equipment, the enemy's power is
 									// rebuilt from its table power plus guardPercent/sityu. In
 									// Aoryu mode, sityu is 1 for the main parts and 5 for summons.
-									float tgetGuard = lib_e.get(thisC.c.ID, EnemyDataLib.Para.POWER);
+									float targetGuard = lib_e.get(thisC.c.ID, EnemyDataLib.Para.POWER);
 									int sityu = 5;
 									if (mode == Mode.AORYU) {
 										sityu = 1;
@@ -2256,11 +2256,11 @@ namespace Battle
 											sityu = 5;
 										}
 									}
-									tgetGuard += target.equip_guardNum*1/sityu;
-									if (tgetGuard < 1) {tgetGuard++;}
+									targetGuard += target.equip_guardNum*1/sityu;
+									if (targetGuard < 1) {targetGuard++;}
 
 									int lv = thisC.c.getPara(CharacterData.Para.LV);
-									power = CharacterData.makeEnemyPower(lv, tgetGuard)
+									power = CharacterData.makeEnemyPower(lv, targetGuard)
 										+ CharacterData.makeDefaultParaGuard(lv);
 								}
 
@@ -2994,7 +2994,7 @@ namespace Battle
 			}
 			return -1;
 		}
-		private int battle_summmon_get_emptySlotNum() {
+		private int battle_summon_get_emptySlotNum() {
 			int num = 0;
 			for(int i = 0; i < pos_summon_used.Length; i++) {
 				if (!pos_summon_used[i]) {
@@ -3377,16 +3377,16 @@ namespace Battle
 						}
 
 						//召喚終了条件
-						bool flag5 = false;
+						bool summonAlive = false;
 						foreach(CharaD c in list_c) {
 							if (c.type == CharaD.Type.ENEMY && c.c.ID >= 50 && c.c.ID <= 58 && !c.c.isDead()) {
-								flag5 = true;
+								summonAlive = true;
 								break;
 							}
 						}
 						// The summon phase ends when no summon is alive. The parts become
 						// targetable again.
-						if (!flag5) {
+						if (!summonAlive) {
 							aoryu_s = AoryuS.BATTLE1;
 
 							if(!SaveData.english){textw.addText("アオリュウが唸りを上げた！！");}
