@@ -78,13 +78,13 @@ public class BoxCtr : MonoBehaviour {
 
             set_ob.transform.SetParent(set_base.transform.parent);
 
-            RectTransform rttt = set_ob.GetComponent<RectTransform>();
+            RectTransform rect = set_ob.GetComponent<RectTransform>();
 
             Vector3 v = set_base.gameObject.GetComponent<RectTransform>().anchoredPosition;
             // Slots are laid out 260 units apart from the template, e.g. slot 2 sits 520 to the
             // right.
             v.x += 260 * i;
-            rttt.anchoredPosition = v;
+            rect.anchoredPosition = v;
 
             set_ob.transform.localScale = Vector3.one;
 
