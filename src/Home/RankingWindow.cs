@@ -569,10 +569,10 @@ namespace Home
                 if (rCGIResult == SimpleRanking.Result.OK)
                 {
                     Json json = rCGI.getDownData();
-                    int resugltok = json.getInt("rankresultok");
+                    int resultok = json.getInt("rankresultok");
                     // The reward is paid only when the server answers rankresultok 0; any other
                     // value or a failed request goes on to the milestone info without gold.
-                    if (resugltok == 0 || GameData.DEBUG)
+                    if (resultok == 0 || GameData.DEBUG)
                     {
                         makeRankResult();
                     }
