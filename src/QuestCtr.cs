@@ -58,12 +58,12 @@ public partial class QuestCtr : MonoBehaviour {
     }
 
     private static int debug_test_success = 0;
-    private static int debug_test_failur = 0;
+    private static int debug_test_failure = 0;
     public static void addDebugSuccess() {
         debug_test_success++;
     }
-    public static void addDebugFailur() {
-        debug_test_failur++;
+    public static void addDebugFailure() {
+        debug_test_failure++;
     }
     private void debug_battle() {
     }
@@ -159,7 +159,7 @@ public partial class QuestCtr : MonoBehaviour {
                     s += as2[i] + debug_test_type2[i] + ",";
                 }
                 Debug.Log(s);
-                Debug.Log("成功"+debug_test_success+",失敗"+debug_test_failur);
+                Debug.Log("成功"+debug_test_success+",失敗"+debug_test_failure);
                 string s1 = string.Empty;
                 // Prints challenge and success counts for quest ids 404 to 430, which include the
                 // rare boss ids 429 and 430 picked below.
@@ -168,7 +168,7 @@ public partial class QuestCtr : MonoBehaviour {
                 }
                 Debug.Log(s1);
             }
-            BottomBar.Ctr.setText("残り" + debug_test_questnum + ",進度ﾛｯｸ" + gd.isQuestSindoLock() + ",達成ｸｴｽﾄ数" + (debug_test_success + debug_test_failur) + ",現在進度"+gd.getSindo() + ",現在Lv" + gd.getLv());
+            BottomBar.Ctr.setText("残り" + debug_test_questnum + ",進度ﾛｯｸ" + gd.isQuestSindoLock() + ",達成ｸｴｽﾄ数" + (debug_test_success + debug_test_failure) + ",現在進度"+gd.getSindo() + ",現在Lv" + gd.getLv());
         }
     }
     //女神

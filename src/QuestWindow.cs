@@ -394,7 +394,7 @@ if(QuestCtr.TEST)	QuestCtr.addDebugSuccess ();
 else {
 success = false;
 gd.addQuestFailureNum (ID);
-if(QuestCtr.TEST)	QuestCtr.addDebugFailur ();
+if(QuestCtr.TEST)	QuestCtr.addDebugFailure ();
 }
 // This runs after the rewards so that it can see the sindo that was just added. gd.save comes last
 // so the save holds both the rewards and any rounding down.
