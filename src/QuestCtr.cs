@@ -659,7 +659,7 @@ public partial class QuestCtr : MonoBehaviour {
         setRealTimeMaking(true);
         upNextTime();
     }
-    public void realTimeMakinOff() {
+    public void realTimeMakingOff() {
         setRealTimeMaking(false);
     }
     public void setRealTimeMaking(bool onoff) {
