@@ -155,8 +155,8 @@ upSuccessAndDanger (questID);
 
 void makeWindow(int questID)
 {
-int type = lib_q.get (questID, 6);
-int bonus = lib_q.get (questID, 7);
+int type = lib_q.get (questID, QuestDataLib.Para.TYPE);
+int bonus = lib_q.get (questID, QuestDataLib.Para.TYPE2);
 
 // Types 0, 1 and 4 take a tint from the bonus value. The boss types 2, 3, 5, 6 and 7 only get
 // their tint and boss flag when bonus is 0.
@@ -201,7 +201,7 @@ if ((type == 0 || type == 1 || type == 4) && bonus == 4) {
 img_window.color = w.newColor (52, 91, 144, img_window.color.a);;
 }
 if (!SaveData.english) {
-text_title.text = lib_q.getS(questID, 1);
+text_title.text = lib_q.getS(questID, QuestDataLib.Para.NAME);
 switch (type) {
 case 2:
 text_title.text = "[ボス]\n" + text_title.text;
@@ -225,7 +225,7 @@ break;
 else {
 // English titles are split by w.splitNum using 11, and each piece is written on its own line. This
 // leaves a trailing newline after the last piece.
-string[] ss = w.splitNum (lib_q.getS (questID, 2), 11);
+string[] ss = w.splitNum (lib_q.getS (questID, QuestDataLib.Para.NAMEEN), 11);
 switch (type) {
 case 2:
 ss [0] = "[Boss]\n" + ss [0];
@@ -522,8 +522,8 @@ void resultTask()
 		if (itemID > 0) {
 			setWait (0.35f);
 			string s = "";
-			if(!SaveData.english)s = gd.lib_item.getS(itemID, 1);
-			else s = gd.lib_item.getS(itemID, 2);
+			if(!SaveData.english)s = gd.lib_item.getS(itemID, ItemDataLib.Para.NAME);
+			else s = gd.lib_item.getS(itemID, ItemDataLib.Para.NAMEEN);
 			makeQuestResultItem (s);
 		}
 		result_s++;
