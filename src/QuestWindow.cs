@@ -161,10 +161,10 @@ int bonus = lib_q.get (questID, QuestDataLib.Para.TYPE2);
 // Types 0, 1 and 4 take a tint from the bonus value. The boss types 2, 3, 5, 6 and 7 only get
 // their tint and boss flag when bonus is 0.
 if ((type == 0 || type == 1 || type == 4) && bonus == 1) {
-img_window.color = w.newColor (255, 252, 152, img_window.color.a);;
+img_window.color = w.newColor (255, 252, 152, img_window.color.a);
 }
 if ((type == 0 || type == 1 || type == 4) && bonus == 3) {
-img_window.color = w.newColor (255, 118, 229, img_window.color.a);;
+img_window.color = w.newColor (255, 118, 229, img_window.color.a);
 obs_icon [0].SetActive (true);
 }
 if (type == 2 && bonus == 0) {
@@ -177,7 +177,7 @@ obs_icon [1].SetActive (true);
 boss = true;
 }
 	if (type == 5 && bonus == 0) {
-    Color c =   w.newColor (255, 17, 17, img_window.color.a);;
+    Color c =   w.newColor (255, 17, 17, img_window.color.a);
 		img_window.color = c;
 		obs_icon [2].SetActive (true);
     setPower (PowerMode.SMALL, c);
@@ -198,7 +198,7 @@ boss = true;
 		boss = true;
 	}
 if ((type == 0 || type == 1 || type == 4) && bonus == 4) {
-img_window.color = w.newColor (52, 91, 144, img_window.color.a);;
+img_window.color = w.newColor (52, 91, 144, img_window.color.a);
 }
 if (!SaveData.english) {
 text_title.text = lib_q.getS(questID, QuestDataLib.Para.NAME);
