@@ -42,8 +42,8 @@ public class BraveNewCard : MonoBehaviour {
         string text = string.Empty;
 
         for(int i=0; i<gd.getBraveMeritNumMax(); i++){
-            // Merit columns start at index 3; a null result means this hero lacks that merit.
-            string get = gd.getBraveMeritTextPlus((BraveMeritDataLib.Para)(3+i), braveID);
+            // Merit columns start at LUCKY; a null result means this hero lacks that merit.
+            string get = gd.getBraveMeritTextPlus(BraveMeritDataLib.Para.LUCKY+i, braveID);
         
             if(get!=null){
                 text += get + "\n";

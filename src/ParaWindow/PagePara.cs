@@ -68,9 +68,9 @@ namespace ParaWindow
                 {
                     for(int j = 0; j < gd.getBraveMeritNumMax(); j++)
                     {
-                        // Merit parameters start at enum value 3; a null text means that slot has
+                        // Merit parameters start at LUCKY; a null text means that slot has
                         // nothing to show.
-                        string str = gd.getBraveMeritTextPlus((BraveMeritDataLib.Para)(3 + j), id);
+                        string str = gd.getBraveMeritTextPlus(BraveMeritDataLib.Para.LUCKY + j, id);
 
                         if(str != null)
                         txt += str + "\n";
