@@ -153,9 +153,9 @@ public class ItemDataLib : MyDataLib {
 			{
 				// Slot a uses columns 12+3a for the ability id and 13+3a for its percent, so
 				// 12/13, 15/16 and 18/19.
-				if ((int)ability == get (itemid, 12+3*a))
+				if ((int)ability == get (itemid, (int)ParaItemEq.ABILITY1_ID+3*a))
 				{
-					return get (itemid, 13+3*a);
+					return get (itemid, (int)ParaItemEq.ABILITY1_PER+3*a);
 				}
 			}
 		}
