@@ -145,7 +145,7 @@ public class HpCtr : MonoBehaviour
 			
 			// Heals 100/max percent for each whole minute passed, capped at 100. At max 1 (below
 			// level 13334), a single minute heals fully.
-			int per = (int)(100/max)*minute;
+			int per = 100/max*minute;
 			if(per>100)
 			{
 				per = 100;
