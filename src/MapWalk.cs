@@ -144,7 +144,7 @@ public class MapWalk : MonoBehaviour {
 			// Waits between 3 and 22 seconds before the next random destination, at a speed from
 			// 10 to 99.
 			etcWalk_time = 3 + w.random(20);
-			setMove(makePos(w.random(500)), 10+w.random(90));
+			setMove(makePos(w.random(GameData.MAXSINDO)), 10+w.random(90));
 		}
 		etcWalk_timeC += Time.deltaTime;
 	}
