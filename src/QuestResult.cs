@@ -50,9 +50,6 @@ public class QuestResult : MonoBehaviour {
         if (w == null) {
             w = gameObject.AddComponent<MyWork>();
         }
-        if (w == null) {
-            w = gameObject.AddComponent<MyWork>();
-        }
         string[] s = new string[2];
         if (!SaveData.english == true) {
             s[0] = "魔王城に" + sindo;
