@@ -155,16 +155,16 @@ upSuccessAndDanger (questID);
 
 void makeWindow(int questID)
 {
-int type = lib_q.get (questID, 6);
-int bonus = lib_q.get (questID, 7);
+int type = lib_q.get (questID, QuestDataLib.Para.TYPE);
+int bonus = lib_q.get (questID, QuestDataLib.Para.TYPE2);
 
 // Types 0, 1 and 4 take a tint from the bonus value. The boss types 2, 3, 5, 6 and 7 only get
 // their tint and boss flag when bonus is 0.
 if ((type == 0 || type == 1 || type == 4) && bonus == 1) {
-img_window.color = w.newColor (255, 252, 152, img_window.color.a);;
+img_window.color = w.newColor (255, 252, 152, img_window.color.a);
 }
 if ((type == 0 || type == 1 || type == 4) && bonus == 3) {
-img_window.color = w.newColor (255, 118, 229, img_window.color.a);;
+img_window.color = w.newColor (255, 118, 229, img_window.color.a);
 obs_icon [0].SetActive (true);
 }
 if (type == 2 && bonus == 0) {
@@ -177,7 +177,7 @@ obs_icon [1].SetActive (true);
 boss = true;
 }
 	if (type == 5 && bonus == 0) {
-    Color c =   w.newColor (255, 17, 17, img_window.color.a);;
+    Color c =   w.newColor (255, 17, 17, img_window.color.a);
 		img_window.color = c;
 		obs_icon [2].SetActive (true);
     setPower (PowerMode.SMALL, c);
@@ -198,10 +198,10 @@ boss = true;
 		boss = true;
 	}
 if ((type == 0 || type == 1 || type == 4) && bonus == 4) {
-img_window.color = w.newColor (52, 91, 144, img_window.color.a);;
+img_window.color = w.newColor (52, 91, 144, img_window.color.a);
 }
 if (!SaveData.english) {
-text_title.text = lib_q.getS(questID, 1);
+text_title.text = lib_q.getS(questID, QuestDataLib.Para.NAME);
 switch (type) {
 case 2:
 text_title.text = "[ボス]\n" + text_title.text;
@@ -225,7 +225,7 @@ break;
 else {
 // English titles are split by w.splitNum using 11, and each piece is written on its own line. This
 // leaves a trailing newline after the last piece.
-string[] ss = w.splitNum (lib_q.getS (questID, 2), 11);
+string[] ss = w.splitNum (lib_q.getS (questID, QuestDataLib.Para.NAMEEN), 11);
 switch (type) {
 case 2:
 ss [0] = "[Boss]\n" + ss [0];
@@ -394,7 +394,7 @@ if(QuestCtr.TEST)	QuestCtr.addDebugSuccess ();
 else {
 success = false;
 gd.addQuestFailureNum (ID);
-if(QuestCtr.TEST)	QuestCtr.addDebugFailur ();
+if(QuestCtr.TEST)	QuestCtr.addDebugFailure ();
 }
 // This runs after the rewards so that it can see the sindo that was just added. gd.save comes last
 // so the save holds both the rewards and any rounding down.
@@ -522,8 +522,8 @@ void resultTask()
 		if (itemID > 0) {
 			setWait (0.35f);
 			string s = "";
-			if(!SaveData.english)s = gd.lib_item.getS(itemID, 1);
-			else s = gd.lib_item.getS(itemID, 2);
+			if(!SaveData.english)s = gd.lib_item.getS(itemID, ItemDataLib.Para.NAME);
+			else s = gd.lib_item.getS(itemID, ItemDataLib.Para.NAMEEN);
 			makeQuestResultItem (s);
 		}
 		result_s++;
