@@ -118,7 +118,7 @@ public class MiniDungeonPartyIconCtr : MonoBehaviour {
 		for (int i = 0; i < 4; i++) {//4枠チェック
 			// Skill IDs sit in columns 16 to 19 of the monster row; the first zero or negative
 			// entry ends the list, so later slots are never read.
-			int ss = lib_m.get (monsterid, 16+i);
+			int ss = lib_m.get (monsterid, MiniDungeonMonsterDataLib.Para.SKILL1+i);
 			if (ss > 0) {
 				if(!SaveData.english)
 				{
