@@ -2077,7 +2077,7 @@ public class MiniDungeon : MonoBehaviour
 		// Draws distinct floors from 1 to 100, one per slot. The slots start at 0, and 0 is never
 		// drawn, so reset entries don't block anything.
 		while (true) {	//かぶらないフロアを選ぶ
-			int select = w.random(100)+1;
+			int select = w.random(MAXF)+1;
 			bool samenum = true;
 			for (int i = 0; i < gd.sd.minid_raremonf.Length; i++) {
 				if (gd.sd.minid_raremonf [i] == select) {
@@ -2478,7 +2478,7 @@ public class MiniDungeon : MonoBehaviour
 		//BGM
 		string path_bgm = "sound/bgm/minibattle/";
 		if (battle_enemyD.minid_boss) {
-			if (floor == 100 || floor == 50) {
+			if (floor == MAXF || floor == 50) {
 				path_bgm += "bgm_lastboss";
 			}else{
 				path_bgm += "bgm_boss";
@@ -3321,7 +3321,7 @@ public class MiniDungeon : MonoBehaviour
 	{
 		bool eventON = false;
 		if (battle_enemyD.minid_boss) {
-			if (data.floor == 100) {
+			if (data.floor == MAXF) {
 				if (!SaveData.english) {
 					textw.addText ("ラスボスを撃破した！！！！");
 				}else{
@@ -3812,7 +3812,7 @@ public class MiniDungeon : MonoBehaviour
 			}else{
 				textw.addText ("Get "+gold+" gold!");
 			}
-			if (floor == 100) {
+			if (floor == MAXF) {
 				if (!SaveData.english) {
 					textw.addText ("猛者の洞窟を制覇した！！");
 				}else{
@@ -3852,7 +3852,7 @@ public class MiniDungeon : MonoBehaviour
 			if (textw.isEnd ()) {
 				if (Input.GetMouseButtonDown (0)) {
 					gd.seSelect ();
-					if (floor >= 100) {
+					if (floor >= MAXF) {
 						changeScene (Scene.END);
 					} else {
 						animator_fadeblack.SetTrigger ("in");
