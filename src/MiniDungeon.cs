@@ -3905,8 +3905,8 @@ public class MiniDungeon : MonoBehaviour
 
 		}
 		//暗闇
-		int skill_darkrirai = lib_d.get (data.floorID, MiniDungeonDungeonDataLib.Para.GIMMICK_DARK);
-		if (skill_darkrirai > 0) {	//暗闇ダンジョンの場合
+		int gimmick_dark = lib_d.get (data.floorID, MiniDungeonDungeonDataLib.Para.GIMMICK_DARK);
+		if (gimmick_dark > 0) {	//暗闇ダンジョンの場合
 			skillData = getPartySkill (31);
 			if (skillData != null) {
 				int skillID = skillData [0];
@@ -3918,11 +3918,11 @@ public class MiniDungeon : MonoBehaviour
 				darkOff ();
 				event_on = true;
 				//もし、たいまつだった場合、たいまつを消す
-				if (skill_darkrirai == 1) {	//たいまつダンジョンの場合
+				if (gimmick_dark == 1) {	//たいまつダンジョンの場合
 					removeObject (10);
 				}
 				//もし暗闇の魔物だった場合、その魔物を倒す
-				if (skill_darkrirai == 2) {
+				if (gimmick_dark == 2) {
 					removeEnemy (52);
 				}
 			}
