@@ -2132,20 +2132,20 @@ public class MiniDungeon : MonoBehaviour
 	}
 
 	//debug用データ保管
-	public class aiueo{
+	public class DebugArrays{
 		public int[,] test = new int[5,5];
 		public int[][] test2 = new int[5][];
-		public aiueo(){
+		public DebugArrays(){
 		}
-		public aiueo(int x){
+		public DebugArrays(int x){
 			for(int i = 0;i < test2.Length;i++){
 				test2[i] = new int[x];
 			}
 		}
 	}
-	public class kakikukeko{
+	public class DebugValue{
 		public int test = 1;
-		public kakikukeko(){
+		public DebugValue(){
 		}
 	}
 	//***************************EventSys*************************
