@@ -2331,9 +2331,6 @@ public class MiniDungeon : MonoBehaviour
 				if (ev.recover > 0) {
 					partyCtr [ev.targetIndex].recover (ev.recover);
 				} else if (ev.recoverPer > 0) {
-					// Enum order matters here: SWORD=1 and HISSATU=2 take their particle from the
-					// battle effect folder, RECOVER=3 from the card effect folder, and each uses
-					// pf and se at index effect-1.
 					partyCtr [ev.targetIndex].recoverPer (ev.recoverPer);
 				}
 			}
@@ -2355,6 +2352,8 @@ public class MiniDungeon : MonoBehaviour
 			}
 		}
 
+		// Enum order matters here: SWORD=1 and HISSATU=2 take their particle from the battle effect
+		// folder, RECOVER=3 from the card effect folder, and each uses pf and se at index effect-1.
 		if (ev.effect != EventData.Effect.NONE) {
 			string[] pf = new string[]{ "sword", "hissatu2", "recover"};//動きに応じたパーティクル
 			int[] se = new int[]{ 2, 4, 10 };//SEも
