@@ -2077,7 +2077,7 @@ public class MiniDungeon : MonoBehaviour
 		// Draws distinct floors from 1 to 100, one per slot. The slots start at 0, and 0 is never
 		// drawn, so reset entries don't block anything.
 		while (true) {	//かぶらないフロアを選ぶ
-			int select = w.random(100)+1;
+			int select = w.random(MAXF)+1;
 			bool samenum = true;
 			for (int i = 0; i < gd.sd.minid_raremonf.Length; i++) {
 				if (gd.sd.minid_raremonf [i] == select) {
@@ -2132,20 +2132,20 @@ public class MiniDungeon : MonoBehaviour
 	}
 
 	//debug用データ保管
-	public class aiueo{
+	public class DebugArrays{
 		public int[,] test = new int[5,5];
 		public int[][] test2 = new int[5][];
-		public aiueo(){
+		public DebugArrays(){
 		}
-		public aiueo(int x){
+		public DebugArrays(int x){
 			for(int i = 0;i < test2.Length;i++){
 				test2[i] = new int[x];
 			}
 		}
 	}
-	public class kakikukeko{
+	public class DebugValue{
 		public int test = 1;
-		public kakikukeko(){
+		public DebugValue(){
 		}
 	}
 	//***************************EventSys*************************
@@ -2331,9 +2331,6 @@ public class MiniDungeon : MonoBehaviour
 				if (ev.recover > 0) {
 					partyCtr [ev.targetIndex].recover (ev.recover);
 				} else if (ev.recoverPer > 0) {
-					// Enum order matters here: SWORD=1 and HISSATU=2 take their particle from the
-					// battle effect folder, RECOVER=3 from the card effect folder, and each uses
-					// pf and se at index effect-1.
 					partyCtr [ev.targetIndex].recoverPer (ev.recoverPer);
 				}
 			}
@@ -2355,6 +2352,8 @@ public class MiniDungeon : MonoBehaviour
 			}
 		}
 
+		// Enum order matters here: SWORD=1 and HISSATU=2 take their particle from the battle effect
+		// folder, RECOVER=3 from the card effect folder, and each uses pf and se at index effect-1.
 		if (ev.effect != EventData.Effect.NONE) {
 			string[] pf = new string[]{ "sword", "hissatu2", "recover"};//動きに応じたパーティクル
 			int[] se = new int[]{ 2, 4, 10 };//SEも
@@ -2478,7 +2477,7 @@ public class MiniDungeon : MonoBehaviour
 		//BGM
 		string path_bgm = "sound/bgm/minibattle/";
 		if (battle_enemyD.minid_boss) {
-			if (floor == 100 || floor == 50) {
+			if (floor == MAXF || floor == 50) {
 				path_bgm += "bgm_lastboss";
 			}else{
 				path_bgm += "bgm_boss";
@@ -3321,7 +3320,7 @@ public class MiniDungeon : MonoBehaviour
 	{
 		bool eventON = false;
 		if (battle_enemyD.minid_boss) {
-			if (data.floor == 100) {
+			if (data.floor == MAXF) {
 				if (!SaveData.english) {
 					textw.addText ("ラスボスを撃破した！！！！");
 				}else{
@@ -3812,7 +3811,7 @@ public class MiniDungeon : MonoBehaviour
 			}else{
 				textw.addText ("Get "+gold+" gold!");
 			}
-			if (floor == 100) {
+			if (floor == MAXF) {
 				if (!SaveData.english) {
 					textw.addText ("猛者の洞窟を制覇した！！");
 				}else{
@@ -3852,7 +3851,7 @@ public class MiniDungeon : MonoBehaviour
 			if (textw.isEnd ()) {
 				if (Input.GetMouseButtonDown (0)) {
 					gd.seSelect ();
-					if (floor >= 100) {
+					if (floor >= MAXF) {
 						changeScene (Scene.END);
 					} else {
 						animator_fadeblack.SetTrigger ("in");
@@ -3905,8 +3904,8 @@ public class MiniDungeon : MonoBehaviour
 
 		}
 		//暗闇
-		int skill_darkrirai = lib_d.get (data.floorID, MiniDungeonDungeonDataLib.Para.GIMMICK_DARK);
-		if (skill_darkrirai > 0) {	//暗闇ダンジョンの場合
+		int gimmick_dark = lib_d.get (data.floorID, MiniDungeonDungeonDataLib.Para.GIMMICK_DARK);
+		if (gimmick_dark > 0) {	//暗闇ダンジョンの場合
 			skillData = getPartySkill (31);
 			if (skillData != null) {
 				int skillID = skillData [0];
@@ -3918,11 +3917,11 @@ public class MiniDungeon : MonoBehaviour
 				darkOff ();
 				event_on = true;
 				//もし、たいまつだった場合、たいまつを消す
-				if (skill_darkrirai == 1) {	//たいまつダンジョンの場合
+				if (gimmick_dark == 1) {	//たいまつダンジョンの場合
 					removeObject (10);
 				}
 				//もし暗闇の魔物だった場合、その魔物を倒す
-				if (skill_darkrirai == 2) {
+				if (gimmick_dark == 2) {
 					removeEnemy (52);
 				}
 			}
