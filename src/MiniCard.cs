@@ -655,27 +655,27 @@ public class MiniCard : MonoBehaviour {
 		}
 		gd.seOK();
 		//空いている手札のいずれかに
-		int randomPos = -1;
+		int emptyPos = -1;
 		// The drawn card goes into the first empty hand slot. If the hand is full, game_tapOK has
 		// already marked the turn, yet nothing happens and the scene does not change.
 		for(int i=0;i<hand_brave.Length;i++){
 			if(hand_brave[i] == null){
-				randomPos = i;
+				emptyPos = i;
 				break;
 			}
 		}
-		if(randomPos == -1){
+		if(emptyPos == -1){
 			return;
 		}
 
-		game_tap_buttonYama_ob = makeEfYama(randomPos);
-		game_tap_buttonYama_pos = randomPos;
+		game_tap_buttonYama_ob = makeEfYama(emptyPos);
+		game_tap_buttonYama_pos = emptyPos;
 		game_tap_buttonYama_on = true;
 
 		// The deal animation takes longer to reach slots further along, so the wait depends on the
 		// slot index.
 		float[] y = new float[]{0.7f,0.6f,0.5f,0.4f,0.4f};
-		setWait(y[randomPos]);
+		setWait(y[emptyPos]);
 
 		ob_button_passOr.SetActive(false);
 
