@@ -611,7 +611,7 @@ public class MiniCard : MonoBehaviour {
 		}
 		// A table card can be upgraded at most 8 times. Past that the button is refused without
 		// using up the turn.
-		if(table_card[1].getUpNum() >= 8){
+		if(table_card[1].getUpNum() >= MiniCardCardCtr.MAXUP){
 			gd.seCancel();
 			return;
 		}
@@ -2491,8 +2491,8 @@ public class MiniCard : MonoBehaviour {
 			// Deck size grows by 2 per opponent, capped at 50 from opponent 21 on. For example,
 			// opponent 1 gets 10 cards and opponent 15 gets 38.
 			int cardNum = 10 + i * 2;
-			if(cardNum > 50){
-				cardNum = 50;
+			if(cardNum > MAXDECKNUM){
+				cardNum = MAXDECKNUM;
 			}
 			int[] cList = new int[cardNum];
 
