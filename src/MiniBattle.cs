@@ -2173,7 +2173,7 @@ public class MiniBattle : MonoBehaviour {
         //能力値設定
         for (int n = 0; n < lib_d.data.GetLength(0); n++) {
             // Column 0 of the data table holds the monster ID, and monsterD is indexed by that ID.
-            int id = int.Parse(lib_d.data[n, 0]);
+            int id = int.Parse(lib_d.data[n, (int)MiniBattleDataLib.Para.ID]);
             //召喚しないし、ミミックでなければ飛ばす
             if (lib_d.get(id, MiniBattleDataLib.Para.APPEARF)==0 && 
                 lib_d.get(id, MiniBattleDataLib.Para.MIMIC) == 0) continue;

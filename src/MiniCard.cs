@@ -2227,8 +2227,8 @@ public class MiniCard : MonoBehaviour {
 		}
 		List<int> c = new List<int>();
 		for(int i=0;i<lib_c.data.GetLength(0);i++){
-			if(int.Parse(lib_c.data[i,6])==rare){
-				c.Add(int.Parse(lib_c.data[i,0]));
+			if(int.Parse(lib_c.data[i,(int)MiniCardDataLib.Para.RARE])==rare){
+				c.Add(int.Parse(lib_c.data[i,(int)MiniCardDataLib.Para.ID]));
 			}
 		}
 		int id = 11;
@@ -2496,8 +2496,7 @@ public class MiniCard : MonoBehaviour {
 			}
 			int[] cList = new int[cardNum];
 
-			// There are ceil(f/10) sections. Section k draws cards from the POWER level pool
-			// (k+1)*10 (data column 4).
+			// There are ceil(f/10) sections. Section k draws cards whose APPEARF is (k+1)*10.
 			int section = f/10 + 1;
 			if(f%10==0){
 				section = f/10;
@@ -2575,8 +2574,8 @@ public class MiniCard : MonoBehaviour {
 	private int[] makeGameDataGetCardIDList(int ff){
 		List<int> list = new List<int>();
 		for(int i=0;i<lib_c.data.GetLength(0);i++){
-			if(int.Parse(lib_c.data[i,4])==ff){
-				list.Add(int.Parse(lib_c.data[i,0]));
+			if(int.Parse(lib_c.data[i,(int)MiniCardDataLib.Para.APPEARF])==ff){
+				list.Add(int.Parse(lib_c.data[i,(int)MiniCardDataLib.Para.ID]));
 			}
 		}
 		return list.ToArray();
