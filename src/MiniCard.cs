@@ -1547,8 +1547,8 @@ public class MiniCard : MonoBehaviour {
 					bd.text = card_target.cdata.name+" received "+basePara+" damage!";
 				}
 				bd.damage = basePara;
-				// The step's target is the side whose card is shown being hit. Player.ENEMY is 0.
-				if((int)my == 0){
+				// The step's target is the side whose card is shown being hit.
+				if(my == Player.ENEMY){
 					bd.target = BattleData.Target.BRAVE;
 				}else if(my == Player.BRAVE){
 					bd.target = BattleData.Target.ENEMY;
@@ -1567,7 +1567,7 @@ public class MiniCard : MonoBehaviour {
 						bd.text = card_target.cdata.name+" fell down!!";
 					}
 					bd.ef_dead = true;
-					if((int)my == 0){
+					if(my == Player.ENEMY){
 						bd.target = BattleData.Target.BRAVE;
 					}else if(my == Player.BRAVE){
 						bd.target = BattleData.Target.ENEMY;
@@ -1605,7 +1605,7 @@ public class MiniCard : MonoBehaviour {
 		if(damage > 0){
 			bd = new BattleData();
 			int c = 0;
-			if((int)my == 0){
+			if(my == Player.ENEMY){
 				c = 1;
 			}
 
@@ -1622,7 +1622,7 @@ public class MiniCard : MonoBehaviour {
 			}else{
 				bd.text = masterName[c]+" received "+damage+" damage!";				
 			}
-			if((int)my == 0){
+			if(my == Player.ENEMY){
 				bd.target = BattleData.Target.BRAVE_OWNER;
 			}else{
 				bd.target = BattleData.Target.ENEMY_OWNER;
@@ -1635,7 +1635,7 @@ public class MiniCard : MonoBehaviour {
 			if(player_hp[(int)target] - damage < 1){
 				bd = new BattleData();
 				int e = 0;
-				if((int)my == 0){
+				if(my == Player.ENEMY){
 					e = 1;
 				}
 				if(!SaveData.english){
