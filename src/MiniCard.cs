@@ -1611,7 +1611,7 @@ public class MiniCard : MonoBehaviour {
 
 			//最大ＨＰの３分の１に制限
 			damage = (int)(damage * damageRate);
-			int damageRateMax = (int)(player_hpMax[(int)target] / 3);
+			int damageRateMax = player_hpMax[(int)target] / 3;
 			if(damage > damageRateMax){
 				damage = damageRateMax;
 			}
