@@ -842,10 +842,10 @@ public class MiniCard : MonoBehaviour {
 					int weakHandPower = lib_c.get(hand_enemy[0],MiniCardDataLib.Para.POWERNUM);
 
 					for(int i=1;i<hand_enemy.Count;i++){
-						int ppower  = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
-						if(ppower < weakHandPower){
+						int power = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
+						if(power < weakHandPower){
 							weakHand = i;
-							weakHandPower = ppower;
+							weakHandPower = power;
 						}
 					}
 
@@ -858,10 +858,10 @@ public class MiniCard : MonoBehaviour {
 					weakHandPower = lib_c.get(hand_enemy[0],MiniCardDataLib.Para.POWERNUM);
 
 					for(int i=1;i<hand_enemy.Count;i++){
-						int ppower  = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
-						if(ppower < weakHandPower){
+						int power = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
+						if(power < weakHandPower){
 							weakHand = i;
-							weakHandPower = ppower;
+							weakHandPower = power;
 						}
 					}
 
@@ -869,10 +869,10 @@ public class MiniCard : MonoBehaviour {
 					int strongHand = 0;
 					int strongHandPower = lib_c.get(hand_enemy[0],MiniCardDataLib.Para.POWERNUM);
 					for(int i=1;i<hand_enemy.Count;i++){
-						int ppower = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
-						if(ppower > strongHandPower){
+						int power = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
+						if(power > strongHandPower){
 							strongHand = i;
-							strongHandPower = ppower;
+							strongHandPower = power;
 						}
 					}
 
@@ -898,10 +898,10 @@ public class MiniCard : MonoBehaviour {
 					strongHand = 0;
 					strongHandPower = lib_c.get(hand_enemy[0],MiniCardDataLib.Para.POWERNUM);
 					for(int i=1;i<hand_enemy.Count;i++){
-						int ppower = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
-						if(ppower > strongHandPower){
+						int power = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
+						if(power > strongHandPower){
 							strongHand = i;
-							strongHandPower = ppower;
+							strongHandPower = power;
 						}
 					}
 					action = 2;
