@@ -198,8 +198,7 @@ public class MiniCardCardCtr : MonoBehaviour {
 	/// Strength is max HP plus power, e.g. 300 HP and 50 power give 350.
 	/// </summary>
 	public int getTuyosa(){
-		int n = cdata.getPara (CharacterData.Para.HPMAX) + cdata.getPara (CharacterData.Para.POWER);
-		return n;
+		return cdata.getPara (CharacterData.Para.HPMAX) + cdata.getPara (CharacterData.Para.POWER);
 	}
 
 	/// <summary>
