@@ -2315,7 +2315,7 @@ public class MiniBattle : MonoBehaviour {
                 cnt_mimic++;
             }
         }
-        string mimic_comment = "今回のミニバトルのミミックの数は" + cnt_mimic; UnityEngine.Debug.Log(mimic_comment);
+        UnityEngine.Debug.Log("今回のミニバトルのミミックの数は" + cnt_mimic);
 
         //宝箱ランダム
         cnt_mimic = 0;
@@ -2325,7 +2325,7 @@ public class MiniBattle : MonoBehaviour {
                 cnt_mimic++;
             }
         }
-        mimic_comment = "今回のミニバトルの宝箱の数は" + cnt_mimic; UnityEngine.Debug.Log(mimic_comment);
+        UnityEngine.Debug.Log("今回のミニバトルの宝箱の数は" + cnt_mimic);
 
         //記録
         gd.sd.minib_data = bd;
