@@ -2173,7 +2173,7 @@ public class MiniBattle : MonoBehaviour {
         //能力値設定
         for (int n = 0; n < lib_d.data.GetLength(0); n++) {
             // Column 0 of the data table holds the monster ID, and monsterD is indexed by that ID.
-            int id = int.Parse(lib_d.data[n, 0]);
+            int id = int.Parse(lib_d.data[n, (int)MiniBattleDataLib.Para.ID]);
             //召喚しないし、ミミックでなければ飛ばす
             if (lib_d.get(id, MiniBattleDataLib.Para.APPEARF)==0 && 
                 lib_d.get(id, MiniBattleDataLib.Para.MIMIC) == 0) continue;
@@ -2315,7 +2315,7 @@ public class MiniBattle : MonoBehaviour {
                 cnt_mimic++;
             }
         }
-        string mimic_comment = "今回のミニバトルのミミックの数は" + cnt_mimic; UnityEngine.Debug.Log(mimic_comment);
+        UnityEngine.Debug.Log("今回のミニバトルのミミックの数は" + cnt_mimic);
 
         //宝箱ランダム
         cnt_mimic = 0;
@@ -2325,7 +2325,7 @@ public class MiniBattle : MonoBehaviour {
                 cnt_mimic++;
             }
         }
-        mimic_comment = "今回のミニバトルの宝箱の数は" + cnt_mimic; UnityEngine.Debug.Log(mimic_comment);
+        UnityEngine.Debug.Log("今回のミニバトルの宝箱の数は" + cnt_mimic);
 
         //記録
         gd.sd.minib_data = bd;

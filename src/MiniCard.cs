@@ -611,7 +611,7 @@ public class MiniCard : MonoBehaviour {
 		}
 		// A table card can be upgraded at most 8 times. Past that the button is refused without
 		// using up the turn.
-		if(table_card[1].getUpNum() >= 8){
+		if(table_card[1].getUpNum() >= MiniCardCardCtr.MAXUP){
 			gd.seCancel();
 			return;
 		}
@@ -655,27 +655,27 @@ public class MiniCard : MonoBehaviour {
 		}
 		gd.seOK();
 		//空いている手札のいずれかに
-		int randomPos = -1;
+		int emptyPos = -1;
 		// The drawn card goes into the first empty hand slot. If the hand is full, game_tapOK has
 		// already marked the turn, yet nothing happens and the scene does not change.
 		for(int i=0;i<hand_brave.Length;i++){
 			if(hand_brave[i] == null){
-				randomPos = i;
+				emptyPos = i;
 				break;
 			}
 		}
-		if(randomPos == -1){
+		if(emptyPos == -1){
 			return;
 		}
 
-		game_tap_buttonYama_ob = makeEfYama(randomPos);
-		game_tap_buttonYama_pos = randomPos;
+		game_tap_buttonYama_ob = makeEfYama(emptyPos);
+		game_tap_buttonYama_pos = emptyPos;
 		game_tap_buttonYama_on = true;
 
 		// The deal animation takes longer to reach slots further along, so the wait depends on the
 		// slot index.
 		float[] y = new float[]{0.7f,0.6f,0.5f,0.4f,0.4f};
-		setWait(y[randomPos]);
+		setWait(y[emptyPos]);
 
 		ob_button_passOr.SetActive(false);
 
@@ -842,10 +842,10 @@ public class MiniCard : MonoBehaviour {
 					int weakHandPower = lib_c.get(hand_enemy[0],MiniCardDataLib.Para.POWERNUM);
 
 					for(int i=1;i<hand_enemy.Count;i++){
-						int ppower  = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
-						if(ppower < weakHandPower){
+						int power = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
+						if(power < weakHandPower){
 							weakHand = i;
-							weakHandPower = ppower;
+							weakHandPower = power;
 						}
 					}
 
@@ -858,10 +858,10 @@ public class MiniCard : MonoBehaviour {
 					weakHandPower = lib_c.get(hand_enemy[0],MiniCardDataLib.Para.POWERNUM);
 
 					for(int i=1;i<hand_enemy.Count;i++){
-						int ppower  = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
-						if(ppower < weakHandPower){
+						int power = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
+						if(power < weakHandPower){
 							weakHand = i;
-							weakHandPower = ppower;
+							weakHandPower = power;
 						}
 					}
 
@@ -869,10 +869,10 @@ public class MiniCard : MonoBehaviour {
 					int strongHand = 0;
 					int strongHandPower = lib_c.get(hand_enemy[0],MiniCardDataLib.Para.POWERNUM);
 					for(int i=1;i<hand_enemy.Count;i++){
-						int ppower = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
-						if(ppower > strongHandPower){
+						int power = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
+						if(power > strongHandPower){
 							strongHand = i;
-							strongHandPower = ppower;
+							strongHandPower = power;
 						}
 					}
 
@@ -898,10 +898,10 @@ public class MiniCard : MonoBehaviour {
 					strongHand = 0;
 					strongHandPower = lib_c.get(hand_enemy[0],MiniCardDataLib.Para.POWERNUM);
 					for(int i=1;i<hand_enemy.Count;i++){
-						int ppower = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
-						if(ppower > strongHandPower){
+						int power = lib_c.get(hand_enemy[i],MiniCardDataLib.Para.POWERNUM);
+						if(power > strongHandPower){
 							strongHand = i;
-							strongHandPower = ppower;
+							strongHandPower = power;
 						}
 					}
 					action = 2;
@@ -1547,8 +1547,8 @@ public class MiniCard : MonoBehaviour {
 					bd.text = card_target.cdata.name+" received "+basePara+" damage!";
 				}
 				bd.damage = basePara;
-				// The step's target is the side whose card is shown being hit. Player.ENEMY is 0.
-				if((int)my == 0){
+				// The step's target is the side whose card is shown being hit.
+				if(my == Player.ENEMY){
 					bd.target = BattleData.Target.BRAVE;
 				}else if(my == Player.BRAVE){
 					bd.target = BattleData.Target.ENEMY;
@@ -1567,7 +1567,7 @@ public class MiniCard : MonoBehaviour {
 						bd.text = card_target.cdata.name+" fell down!!";
 					}
 					bd.ef_dead = true;
-					if((int)my == 0){
+					if(my == Player.ENEMY){
 						bd.target = BattleData.Target.BRAVE;
 					}else if(my == Player.BRAVE){
 						bd.target = BattleData.Target.ENEMY;
@@ -1605,13 +1605,13 @@ public class MiniCard : MonoBehaviour {
 		if(damage > 0){
 			bd = new BattleData();
 			int c = 0;
-			if((int)my == 0){
+			if(my == Player.ENEMY){
 				c = 1;
 			}
 
 			//最大ＨＰの３分の１に制限
 			damage = (int)(damage * damageRate);
-			int damageRateMax = (int)(player_hpMax[(int)target] / 3);
+			int damageRateMax = player_hpMax[(int)target] / 3;
 			if(damage > damageRateMax){
 				damage = damageRateMax;
 			}
@@ -1622,7 +1622,7 @@ public class MiniCard : MonoBehaviour {
 			}else{
 				bd.text = masterName[c]+" received "+damage+" damage!";				
 			}
-			if((int)my == 0){
+			if(my == Player.ENEMY){
 				bd.target = BattleData.Target.BRAVE_OWNER;
 			}else{
 				bd.target = BattleData.Target.ENEMY_OWNER;
@@ -1635,7 +1635,7 @@ public class MiniCard : MonoBehaviour {
 			if(player_hp[(int)target] - damage < 1){
 				bd = new BattleData();
 				int e = 0;
-				if((int)my == 0){
+				if(my == Player.ENEMY){
 					e = 1;
 				}
 				if(!SaveData.english){
@@ -2227,8 +2227,8 @@ public class MiniCard : MonoBehaviour {
 		}
 		List<int> c = new List<int>();
 		for(int i=0;i<lib_c.data.GetLength(0);i++){
-			if(int.Parse(lib_c.data[i,6])==rare){
-				c.Add(int.Parse(lib_c.data[i,0]));
+			if(int.Parse(lib_c.data[i,(int)MiniCardDataLib.Para.RARE])==rare){
+				c.Add(int.Parse(lib_c.data[i,(int)MiniCardDataLib.Para.ID]));
 			}
 		}
 		int id = 11;
@@ -2491,13 +2491,12 @@ public class MiniCard : MonoBehaviour {
 			// Deck size grows by 2 per opponent, capped at 50 from opponent 21 on. For example,
 			// opponent 1 gets 10 cards and opponent 15 gets 38.
 			int cardNum = 10 + i * 2;
-			if(cardNum > 50){
-				cardNum = 50;
+			if(cardNum > MAXDECKNUM){
+				cardNum = MAXDECKNUM;
 			}
 			int[] cList = new int[cardNum];
 
-			// There are ceil(f/10) sections. Section k draws cards from the POWER level pool
-			// (k+1)*10 (data column 4).
+			// There are ceil(f/10) sections. Section k draws cards whose APPEARF is (k+1)*10.
 			int section = f/10 + 1;
 			if(f%10==0){
 				section = f/10;
@@ -2575,8 +2574,8 @@ public class MiniCard : MonoBehaviour {
 	private int[] makeGameDataGetCardIDList(int ff){
 		List<int> list = new List<int>();
 		for(int i=0;i<lib_c.data.GetLength(0);i++){
-			if(int.Parse(lib_c.data[i,4])==ff){
-				list.Add(int.Parse(lib_c.data[i,0]));
+			if(int.Parse(lib_c.data[i,(int)MiniCardDataLib.Para.APPEARF])==ff){
+				list.Add(int.Parse(lib_c.data[i,(int)MiniCardDataLib.Para.ID]));
 			}
 		}
 		return list.ToArray();
