@@ -134,10 +134,10 @@ public class CGIctr {
                 if(w.isDFile(w.getDPathCache(securityUserPath))){
                     string temp = w.hukugo(w.loadD(w.getDPathCache(securityUserPath)), w.getSetAngoKey(), w.getSetAngoIV());
                     temp = w.trimSuper(temp);
-                    SecurityUser ttt = LitJson.JsonMapper.ToObject<SecurityUser>(temp);
+                    SecurityUser securityUser = LitJson.JsonMapper.ToObject<SecurityUser>(temp);
 
-                    gd.sd.userID = ttt.userid;
-                    gd.sd.userPass = ttt.userp;
+                    gd.sd.userID = securityUser.userid;
+                    gd.sd.userPass = securityUser.userp;
 
                     gd.save();
                     loginAndNew_s = 002;
@@ -168,10 +168,10 @@ public class CGIctr {
                     gd.save();
 
 
-                    SecurityUser ttt = new SecurityUser();
-                    ttt.userid = loginJson.getStr("userid");
-                    ttt.userp = loginJson.getStr("userp");
-                    string temp = LitJson.JsonMapper.ToJson(ttt);
+                    SecurityUser securityUser = new SecurityUser();
+                    securityUser.userid = loginJson.getStr("userid");
+                    securityUser.userp = loginJson.getStr("userp");
+                    string temp = LitJson.JsonMapper.ToJson(securityUser);
                     // Credentials are also written to the encrypted cache so state 0 can restore
                     // them later.
                     w.saveD(w.getDPathCache(securityUserPath), w.ango(temp, w.getSetAngoKey(), w.getSetAngoIV()));
