@@ -205,7 +205,7 @@ public class GameMain : MonoBehaviour {
             case Scene.BOX: boxTask(); break;
             case Scene.CONFIG: configTask(); break;
             case Scene.STORY: storyTask(); break;
-            case Scene.SPECIALTIME: specialttimeTask(); break;
+            case Scene.SPECIALTIME: specialtimeTask(); break;
             default: break;
         }
 
@@ -723,7 +723,7 @@ public class GameMain : MonoBehaviour {
         braveGO.SetActive(true);
         showQuests(false);
     }
-    private void specialttimeTask()
+    private void specialtimeTask()
     {
     }
 
