@@ -413,7 +413,7 @@ public class GameData : MonoBehaviour
     /// </summary>
     public bool isAddQuest()
     {
-        sd.questNumMax = SaveData.QUESTMUM_DEFAULT + Shop.Shop.getOrbValue(5, this);
+        sd.questNumMax = SaveData.QUESTNUM_DEFAULT + Shop.Shop.getOrbValue(5, this);
         return sd.questNum < sd.questNumMax;
     }
     public void addQuest(int id)

@@ -49,9 +49,9 @@ public class SaveData
     public bool[] rankingMerit = new bool[10];
     public DateTime questTime = DateTime.Now;
     public List<int> questHave = new List<int>();
-    public int questNumMax = QUESTMUM_DEFAULT;
+    public int questNumMax = QUESTNUM_DEFAULT;
     public int questNum;
-    public static int QUESTMUM_DEFAULT = 20;
+    public static int QUESTNUM_DEFAULT = 20;
     public QuestSaveData[] questData = new QuestSaveData[500];
     public static int QUESTBOSSKILL_NUM = 20;
     public bool[] questBossKill = new bool[QUESTBOSSKILL_NUM];
