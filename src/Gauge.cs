@@ -73,9 +73,9 @@ public class Gauge : MonoBehaviour {
 	}
 
 	//初期セットは上限も一緒に
-	public void setInit(int maxx,int noww){
-		max = maxx;
-		now = noww;
+	public void setInit(int max,int now){
+		this.max = max;
+		this.now = now;
 		// Display jumps straight to the value with no animation.
 		nowDisp = now;
 		init ();
