@@ -17,9 +17,9 @@ public class GOEffectSmallLost : MonoBehaviour {
 
 	}
 
-	public void init(float speedd,float minsizee){
-		speed = speedd;
-		minsize = minsizee;
+	public void init(float speed,float minsize){
+		this.speed = speed;
+		this.minsize = minsize;
 	}
 
 	// Update is called once per frame
