@@ -17,8 +17,6 @@ public class GOEffectInScroll : MonoBehaviour {
 
 	Vector3 basePos;
 
-	Vector3 vv;
-
 	public bool x = true;
 	public bool y;
 	public bool z;
