@@ -93,7 +93,7 @@ namespace Story{
 		public bool isMoveEnd(){
 			return !moving;
 		}
-		public bool isBallonEnd(){
+		public bool isBalloonEnd(){
 			return balloon_c<=0;
 		}
 	}

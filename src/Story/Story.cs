@@ -22,7 +22,7 @@ namespace Story{
 		bool wait_text=false;
 		bool wait_face_move=false;
 		Face wait_face_move_f=null;
-		Face wait_face_ballon_f=null;
+		Face wait_face_balloon_f=null;
 		//顔//
 		List<Face> list_f=new List<Face>();
 		//選択ラベル//
@@ -151,7 +151,7 @@ namespace Story{
 				break;
 			case "face_balloon":
 				balloonFace(c.paras[0],c.paras[1]);
-				wait_face_ballon_f=getFace(c.paras[0]);
+				wait_face_balloon_f=getFace(c.paras[0]);
 				sceneChange(Scene.WAIT);
 				break;
 			case "select":
@@ -215,9 +215,9 @@ namespace Story{
 					sceneChange(Scene.SCRIPT);
 				}
 			}
-			if(wait_face_ballon_f!=null){
-				if(wait_face_ballon_f.isBallonEnd()){
-					wait_face_ballon_f=null;
+			if(wait_face_balloon_f!=null){
+				if(wait_face_balloon_f.isBalloonEnd()){
+					wait_face_balloon_f=null;
 					sceneChange(Scene.SCRIPT);
 				}
 			}
