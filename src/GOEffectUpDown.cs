@@ -39,9 +39,7 @@ public class GOEffectUpDown : MonoBehaviour {
 		// Offset grows with elapsed time, clamped to range, then scaled by the object's x scale.
 		float kaze = Mathf.Clamp(speed * dir *Time.deltaTime *time, -range, range ) * trans.localScale.x;
 
-		var va = basePos.x;
-		var vc = basePos.z;
-		trans.localPosition  = new Vector3(va, basePos.y + kaze, vc);
+		trans.localPosition  = new Vector3(basePos.x, basePos.y + kaze, basePos.z);
 
 
 		time+=Time.deltaTime;
